@@ -1,0 +1,112 @@
+using UnityEngine;
+using Alpha;
+
+public class AchievementView : KGUI
+{
+	const float OFFSET = 10.0f;
+	KSprite _icon;
+	KText _caption;
+	KText _description;
+
+	public override int Layer
+	{
+		get { return base.Layer; }
+		set
+		{
+			base.Layer = value;
+			if(_isLoaded)
+			{
+				_icon.Layer = value;
+				_caption.Layer = value;
+				_description.Layer = value;
+			}
+		}
+	}
+	
+	public override int SortingOrder
+	{
+		get { return base.SortingOrder; }
+		set
+		{
+			base.SortingOrder = value;
+			if(_isLoaded)
+			{
+				_icon.SortingOrder = value;
+				_caption.SortingOrder = value;
+				_description.SortingOrder = value;
+			}
+		}
+	}
+
+	public override void Load()
+	{
+		throw new System.NotSupportedException("Loading AchievementView without parameters doesn't supported!");
+	}
+
+	public void Load(Achievement achievement)
+	{
+		Load(achievement, Vector2.zero);
+	}
+
+	public void Load(Achievement achievement, Vector2 size)
+	{
+		// Add icon
+		_icon = new GameObject("Icon").AddComponent<KSprite>();
+		_icon.transform.parent = transform;
+		_icon.transform.localPosition = new Vector3(0, 0, -0.1f);
+		_icon.Layer = Layer;
+		_icon.SortingOrder = SortingOrder;
+		_icon.Load("Atlases/Achievements/Achievements", achievement.IsGained ? achievement.Name : "locked");
+
+		// Add caption
+		_caption = new GameObject("Caption").AddComponent<KText>();
+		_caption.transform.parent = transform;
+		_caption.Layer = Layer;
+		_caption.SortingOrder = SortingOrder;
+		_caption.HorizontalAlignment = TextLabel.HorizontalAlignment.Left;
+		_caption.VerticalAlignment = TextLabel.VerticalAlignment.Center;
+		_caption.FontPath = "Fonts/Rodchenko";
+		_caption.FontSize = 29;
+		_caption.Color = Color.black;
+		_caption.Text = LangLibrary.GetText(achievement.Caption);
+		_caption.Load();
+
+		// Add description
+		_description = new GameObject("Description").AddComponent<KText>();
+		_description.transform.parent = transform;
+		_description.Layer = Layer;
+		_description.SortingOrder = SortingOrder;
+		_description.MaxWidth = Help.ScreenSize.x * 0.85f - _icon.Size.x;
+		_description.HorizontalAlignment = TextLabel.HorizontalAlignment.Left;
+		_description.VerticalAlignment = TextLabel.VerticalAlignment.Center;
+		_description.FontSize = 30;
+		_description.FontPath = "Fonts/MyriadPro";
+		_description.Color = Color.white;
+		_description.Text = string.Format(LangLibrary.GetText(achievement.Desctiption), Help.FormatMoney(achievement.Count));
+		_description.Load();
+
+		// Calculate size, position items
+		_size.x = Help.ScreenSize.x * 0.85f;
+		_size.y = Mathf.Max(_icon.Size.y, _caption.Size.y + _description.Size.y + OFFSET * 2);
+		_size = Vector2.Max(_size, size);
+		Vector2 off = -_size / 2;
+		_icon.transform.localPosition = new Vector3(off.x + _icon.Size.x * 0.5f, 0, 0);
+		off.x += _icon.Size.x + OFFSET;
+		_description.transform.localPosition = new Vector3(off.x, (_caption.Size.y + OFFSET) * -0.5f, -2.0f);
+		_caption.transform.localPosition = new Vector3(off.x, (_description.Size.y + OFFSET) * 0.5f, -4.0f);
+
+		base.Load();
+	}
+
+	public override Color Color
+	{
+		get{ return base.Color; }
+		set
+		{
+			base.Color = value;
+			_icon.Color = Help.SetOpacity(_icon.Color, value.a);
+			_caption.Color = Help.SetOpacity(_caption.Color, value.a);
+			_description.Color = Help.SetOpacity(_description.Color, value.a);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+public class ConsulChangedEvent : GameEvent
+{
+    public int Left;
+
+    public ConsulChangedEvent(int left)
+    {
+        Left = left;
+    }
+}

@@ -1,0 +1,8 @@
+public delegate void DialogHandler(DialogResult result);
+
+public enum DialogResult
+{
+    Positive,
+    Negative,
+    Cancel
+}

@@ -1,0 +1,6 @@
+using System;
+
+public interface IBackCatcher
+{
+	System.Action OnBackButtonPressed{ get; }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Alpha;
+
+public interface INotification : IActionTarget
+{
+    Vector2 ContentSize { get; }
+}

@@ -1,0 +1,9 @@
+public class TimerWarningEvent : GameEvent
+{
+    public int SecondsLeft;
+
+    public TimerWarningEvent(int secondsLeft)
+    {
+        SecondsLeft = secondsLeft;
+    }
+}

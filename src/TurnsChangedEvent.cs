@@ -1,0 +1,9 @@
+public class TurnsChangedEvent : GameEvent
+{
+    public int Turns;
+
+    public TurnsChangedEvent(int turns)
+    {
+        Turns = turns;
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace uxLib.InAppPurchases
+{
+    [Serializable]
+    public class uxInAppPurchasesSettings : Assemblies.uxAssemblyExtension
+    {
+        public uxInAppPurchasesSettings()
+        {
+        }
+    }
+}
