@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine's audio (AudioClip, AudioSource, AudioLowPassFilter): holds what is set on it; no sound is made here.
+namespace UnityEngine
+{
+    // Clips loaded through Resources are blank placeholders named after their path, of length 0.
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+    }
+
+    public class AudioLowPassFilter : Behaviour { }
+}
