@@ -7,7 +7,7 @@ using uxLib.GameCenter;
 using uxLib.InAppPurchases;
 using uxLib.Ads;
 
-public class AppDelegate : Alpha.AppDelegateBase
+public class AppDelegate : AppDelegateBase
 {
 	public static long SessionTicks;
 
@@ -33,34 +33,34 @@ public class AppDelegate : Alpha.AppDelegateBase
 		uxAchievementsCollection achievements = uxGameCenter.Instance.Achievements;
 		achievements.Add(new Achievement("BudgetMaster", 5000000, true));
 		achievements.Add(new Achievement("SayNo", 15, true));
-		achievements.Add(new Achievement("ForTheFreedom", 20));
-		achievements.Add(new Achievement("ForThePeople", 10));
-		achievements.Add(new Achievement("Thinker", 500));
-		achievements.Add(new Achievement("TrueLeader", 25));
+		achievements.Add(new Achievement("ForTheFreedom", 20, false));
+		achievements.Add(new Achievement("ForThePeople", 10, false));
+		achievements.Add(new Achievement("Thinker", 500, false));
+		achievements.Add(new Achievement("TrueLeader", 25, false));
 		achievements.Add(new Achievement("Traitor", 1, true));
-		achievements.Add(new Achievement("Adored", 1));
-		achievements.Add(new Achievement("Brain", 20));
+		achievements.Add(new Achievement("Adored", 1, false));
+		achievements.Add(new Achievement("Brain", 20, false));
 		achievements.Add(new Achievement("Plots", 10, true));
-		achievements.Add(new Achievement("Performer", 10));
-		achievements.Add(new Achievement("Untouchable", 25));
-		achievements.Add(new Achievement("AllGold", Factions.ORDER.Length));
-		achievements.Add(new Achievement("Hitler", Factions.ORDER.Length));
+		achievements.Add(new Achievement("Performer", 10, false));
+		achievements.Add(new Achievement("Untouchable", 25, false));
+		achievements.Add(new Achievement("AllGold", Factions.ORDER.Length, false));
+		achievements.Add(new Achievement("Hitler", Factions.ORDER.Length, false));
 		achievements.Add(new Achievement("Monarch", 30, true));
-		achievements.Add(new Achievement("Punisher", 50));
-		achievements.Add(new Achievement("StoneWall", 25));
+		achievements.Add(new Achievement("Punisher", 50, false));
+		achievements.Add(new Achievement("StoneWall", 25, false));
 		achievements.Add(new Achievement("XXX", 10, true));
-		achievements.Add(new Achievement("Conqueror", 50));
+		achievements.Add(new Achievement("Conqueror", 50, false));
 		achievements.Add(new Achievement("Rich", 1500000, true));
 		achievements.Add(new Achievement("ForTheArmy", 10, false, new int[]{1051, 1052, 1306, 1322}));
 		achievements.Add(new Achievement("ForThePolice", 5, false, new int[]{1096, 1098, 1099, 1100, 1101, 1250, 2210, 2218}));
 		achievements.Add(new Achievement("ForTheRiches", 10, false, new int[]{1139, 2069}));
-		achievements.Add(new Achievement("Victory", 10));
+		achievements.Add(new Achievement("Victory", 10, false));
 		achievements.Add(new Achievement("Hetero", 3, false, new int[]{1097, 1383, 1478, -1160}));
 		achievements.Add(new Achievement("Armageddon", 5, true));
-		achievements.Add(new Achievement("Anarchy", 20));
-		achievements.Add(new Achievement("Castro", 50));
-		achievements.Add(new Achievement("SoRich", 50000000));
-		achievements.Add(new Achievement("Peace", 1000));
+		achievements.Add(new Achievement("Anarchy", 20, false));
+		achievements.Add(new Achievement("Castro", 50, false));
+		achievements.Add(new Achievement("SoRich", 50000000, false));
+		achievements.Add(new Achievement("Peace", 1000, false));
 
 		// Create leaderboard models
 		uxLeaderboardsCollection leaderboards = uxGameCenter.Instance.Leaderboards;

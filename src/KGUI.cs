@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class KGUI : Alpha.ActionObject
+public class KGUI : ActionObject
 {
     private int _sortingOrder;
 

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Belnelio;
-using Alpha.Core;
 
 namespace Alpha
 {

@@ -13,7 +13,7 @@ namespace uxLib
 
         public static uxFoundation Instance
         {
-            get { return GetInstance<uxFoundation_Android>(bridgeName); }
+            get { return Application.platform == RuntimePlatform.Android ? GetInstance<uxFoundation_Android>(bridgeName) : GetInstance<uxFoundation_NA>(bridgeName); }
         }
 
         public static void RegisterUnityBridgeBehaviour(MonoBehaviour bridgeBehaviour)

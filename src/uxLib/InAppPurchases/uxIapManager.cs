@@ -11,7 +11,7 @@ namespace uxLib.InAppPurchases
         {
             get
 			{
-				return uxUnityBridgeBehaviourSingleton<uxIapManager>.GetInstance<uxIapManager_GP>(bridgeName);
+				return Application.platform == RuntimePlatform.Android ? uxUnityBridgeBehaviourSingleton<uxIapManager>.GetInstance<uxIapManager_GP>(bridgeName) : uxUnityBridgeBehaviourSingleton<uxIapManager>.GetInstance<uxIapManager_NA>(bridgeName);
 			}
         }
 

@@ -1,0 +1,4 @@
+namespace uxLib.GameCenter
+{
+    public delegate void GameCenterEventHandler(object sender, GameCenterEventArgs args);
+}

@@ -1,0 +1,4 @@
+namespace uxLib.InAppPurchases
+{
+    public delegate void IapEventHandler(object sender, IapEventArgs args);
+}
