@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Alpha;
+using Action = System.Action;
 
 public class AudienceFactions : KGUI, IGameState
 {
@@ -190,7 +191,7 @@ public class AudienceFactions : KGUI, IGameState
 		{
 			if(fb != target)
 			{
-				Animations.VerticalFlipOut(fb, delay:null, flipSound:SoundManager.Instance.GetClip(Audio.FlipSfx), callback:null);
+				Animations.VerticalFlipOut(fb, delay:null, sound:SoundManager.Instance.GetClip(Audio.FlipSfx), callBack:null);
 			}
 		}
 

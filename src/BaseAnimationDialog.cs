@@ -56,7 +56,7 @@ public class BaseAnimationDialog : Dialog
         }, 1);
     }
 
-    public override void AnimateOut(CloseBehavior afterClose = CloseBehavior.Default)
+    public override void AnimateOut(CloseBehavior afterClose = CloseBehavior.Destroy)
     {
         SceneController.Instance.TouchEnabled = false;
 

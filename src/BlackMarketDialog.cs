@@ -250,10 +250,10 @@ public class BlackMarketDialog : Dialog
                             AddOffer(offer, 2);
                             _panel.Sort();
 
-                            Alpha.Animations.HorizontalFlipIn(offer);
+                            Animations.HorizontalFlipIn(offer);
                         });
 
-                        Alpha.Animations.HorizontalFlipOut(offer, callback: action);
+                        Animations.HorizontalFlipOut(offer, callBack: action);
                     }
 
                     else

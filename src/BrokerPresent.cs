@@ -2,6 +2,7 @@ using UnityEngine;
 using Alpha;
 using TouchScript.Gestures;
 using System;
+using Action = System.Action;
 
 public class BrokerPresent : MonoBehaviour 
 {

@@ -455,7 +455,7 @@ public class BrokersBoard : KGUI, IGameState
         (
             BrokersBoardDialog.Show(_levelData, GetLevel(_level + 1), (res) =>
             {
-                if (res != DialogResult.Confirm)
+                if (res != DialogResult.Positive)
                 {
                     return;
                 }

@@ -1,12 +1,7 @@
 using Alpha;
 using UnityEngine;
 using System;
-using uMVVM2;
-using uxLib.Audio;
-using uxLib.Localization;
-using uxLib.Whiteboard;
-using uxLib.Library;
-using uxLib.Achievements;
+using Action = System.Action;
 
 public class CentralButton : KSpriteButton
 {
@@ -227,7 +222,7 @@ public class CentralButton : KSpriteButton
                         {
                             SceneController.Instance.DialogsPool.ShowDialog(UseConsulDialog.Show(res =>
                             {
-                                if (res != DialogResult.Yes)
+                                if (res != DialogResult.Positive)
                                 {
                                     return;
                                 }
@@ -249,7 +244,7 @@ public class CentralButton : KSpriteButton
                         {
                             SceneController.Instance.DialogsPool.ShowDialog(Dialogs.BuyConsulDialog(res =>
                                 {
-                                    if (res != DialogResult.Yes)
+                                    if (res != DialogResult.Positive)
                                     {
                                         return;
                                     }

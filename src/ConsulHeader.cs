@@ -1,5 +1,4 @@
 using UnityEngine;
-using uxLib.Localization;
 
 public class ConsulHeader : KText
 {

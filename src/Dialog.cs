@@ -1,6 +1,7 @@
 using System;
 using Alpha;
 using UnityEngine;
+using Action = System.Action;
 
 public class Dialog : KGUI, IBackCatcher
 {

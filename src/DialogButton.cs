@@ -207,7 +207,7 @@ public class DialogButton : KSlicedButton
                             multiplier,
                             res =>
                             {
-                                if (res == DialogResult.OK)
+                                if (res == DialogResult.Positive)
                                 {
                                     GameSession.Current.Money += 1000000 * multiplier;
                                 }

@@ -16,6 +16,7 @@ public class Faction : Target, ISerializable
         RightDefenders,
         Mafia
     }
+    public enum Ids { Security = 2001, Hand = 2003 } // Splash targets: Security is the attempt Disorder (its Id), Hand the red-zone hand
     
     #endregion
 

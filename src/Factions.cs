@@ -1,7 +1,6 @@
 using System.IO;
 using System;
 
-using uxLib.Loca;
 
 public class Factions : ISerializable
 {

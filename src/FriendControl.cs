@@ -23,7 +23,7 @@ public class FriendControl : KSprite {
 		_avatar = new GameObject("Avatar").AddComponent<SpriteRenderer>();
 		_avatar.transform.parent = transform;
 		_avatar.transform.localPosition = new Vector3((Size.x * -.5f) - 9, 17, -1);
-		_avatar.sprite = Sprite.Create(avatar, new Rect(0, 0, avatar.width, avatar.height), new Vector2(0.5f, 0.5f), 1f, 0, SpriteMeshType.FullRect);
+		_avatar.sprite = UnityEngine.Sprite.Create(avatar, new Rect(0, 0, avatar.width, avatar.height), new Vector2(0.5f, 0.5f), 1f, 0, SpriteMeshType.FullRect);
 	
 		
 		_icon = new GameObject("Icon").AddComponent<KSprite>();

@@ -5,6 +5,7 @@ using Alpha;
 using System;
 using System.Globalization;
 using tk2dRuntime;
+using Action = System.Action;
 
 public static class Help {
   private static System.Random _random;
@@ -165,7 +166,7 @@ public static class Help {
       who = Random.Next(5);
     }
     SceneController.Instance.DialogsPool.ShowDialog(Dialogs.PopularPassionDialog(faction, delegate (DialogResult res) {
-      if (res == DialogResult.Yes) {
+      if (res == DialogResult.Positive) {
         SoundManager.Instance.PlaySfx(Audio.AcceptPassionSfx, true);
         OpenPassionResult(faction, true);
         Player.RealPlayer.PopularPassionsAccepted++;

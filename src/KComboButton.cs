@@ -26,7 +26,7 @@ public class KComboButton : KIconButton
         {
             base.State = value;
             if (_isLoaded && State == States.Pressed)
-                Animations.XBounce(this);
+                Animations.XBounce(this, 0.2f);
         }
     }
 

@@ -1,12 +1,9 @@
-using uxLib.GameAnalytics;
 using uxLib.Ads;
 using uxLib.GameCenter;
-using uxLib.Localization;
 using Alpha;
 using Facebook.Unity;
 using UnityEngine;
 using SmartLocalization;
-using uxGamePublish;
 
 public class MMStatisticPage : MMPage
 {

@@ -3,7 +3,6 @@ using System;
 using Alpha;
 using Facebook.Unity;
 using uxLib.GameCenter;
-using uxGamePublish;
 using UnityEngine;
 
 public abstract class MMPage : KGUI

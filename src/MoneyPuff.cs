@@ -1,8 +1,7 @@
 using System;
 using Alpha;
-using Alpha.Res;
-using Modules.Language;
 using UnityEngine;
+using Action = System.Action;
 
 public class MoneyPuff : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System;
-using Modules.Language;
 
 public class Quest
 {

@@ -1,6 +1,5 @@
 using System;
 using Alpha;
-using Modules.Language;
 using UnityEngine;
 
 public class QuestManager : MonoBehaviour

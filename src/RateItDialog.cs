@@ -4,6 +4,7 @@ using UnityEngine;
 using TouchScript.Gestures;
 using uxLib;
 using Alpha;
+using Action = System.Action;
 
 
 public class RateItDialog : BaseAnimationDialog

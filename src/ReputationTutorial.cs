@@ -29,7 +29,7 @@ public class ReputationTutorial : TalkCloud
                 StackPanel warningHint = new GameObject("WarningHint").AddComponent<StackPanel>();
                 warningHint.Offset = 15;
                 warningHint.SortingOrder = 3;
-                warningHint.AddChild(text, AlignmentType.None);
+                warningHint.AddChild(text, -1);
 
                 KText warnings = new GameObject("xs").AddComponent<KText>();
                 warnings.HorizontalAlignment = TextLabel.HorizontalAlignment.Left;
@@ -42,17 +42,17 @@ public class ReputationTutorial : TalkCloud
                     warnings.Text += 'X';
 
                 warnings.Load();
-                warningHint.AddChild(warnings, AlignmentType.None);
+                warningHint.AddChild(warnings, -1);
 
                 warningHint.Sort();
-                panel.AddChild(warningHint, AlignmentType.None);
+                panel.AddChild(warningHint, -1);
             }
             else if (i == 3)
             {
                 StackPanel feeHint = new GameObject("WarningHint").AddComponent<StackPanel>();
                 feeHint.Offset = 15;
                 feeHint.SortingOrder = 3;
-                feeHint.AddChild(text, AlignmentType.None);
+                feeHint.AddChild(text, -1);
 
                 KText bonus = new GameObject("xs").AddComponent<KText>();
                 bonus.HorizontalAlignment = TextLabel.HorizontalAlignment.Left;
@@ -62,13 +62,13 @@ public class ReputationTutorial : TalkCloud
                 bonus.Color = Palette.Gold;
                 bonus.Text = string.Format(Help.MoneyFormat, "X = {0:N0}$", 20000);
                 bonus.Load();
-                feeHint.AddChild(bonus, AlignmentType.None);
+                feeHint.AddChild(bonus, -1);
 
                 feeHint.Sort();
-                panel.AddChild(feeHint, AlignmentType.None);
+                panel.AddChild(feeHint, -1);
             }
             else
-                panel.AddChild(text, AlignmentType.None);
+                panel.AddChild(text, -1);
         }
         
         panel.Sort();

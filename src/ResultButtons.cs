@@ -3,6 +3,7 @@ using UnityEngine;
 using Alpha;
 using uxLib;
 using uxLib.Social;
+using Action = System.Action;
 
 public class ResultButtons : KGUI, IBackCatcher
 {
@@ -137,7 +138,7 @@ public class ResultButtons : KGUI, IBackCatcher
 		{
             Alpha.SceneController.Instance.DialogsPool.ShowDialog(NoAdsDialog.Create(delegate(DialogResult res)		
 			{
-				if (res != DialogResult.No)
+				if (res != DialogResult.Negative)
 				{
 					AdHelper.ShowSkippableVideo(delegate(bool adRes)
 					{

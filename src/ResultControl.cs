@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using Alpha;
-using Alpha.Utilities;
 using uxLib;
 using uxLib.Ads;
 using uxLib.GameCenter;
+using Action = System.Action;
 
 public class ResultControl : KGUI, IGameState
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Alpha;
-using Alpha.Utilities;
 
 public class ResultStatus : KGUI
 {

@@ -1,11 +1,12 @@
 using Alpha;
-using Alpha.Player;
+using static Alpha.Player;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TouchScript.Gestures;
 using UnityEngine;
+using Action = System.Action;
 
 
 public class RevolutionDialog : Dialog

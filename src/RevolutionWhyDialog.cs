@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Alpha;
 using UnityEngine;
+using Action = System.Action;
 
 public class RevolutionWhyDialog : UnityObject, IBackCatcher
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using SmartLocalization;
 using Alpha;
+using Action = System.Action;
 
 
 public class SceneTranslatorManager : MonoBehaviour

@@ -2,6 +2,7 @@ using System;
 using Alpha;
 using TouchScript.Gestures;
 using UnityEngine;
+using Action = System.Action;
 
 public class TalkCloud : UnityObject
 {

@@ -41,7 +41,7 @@ public class TurnsCounter : Counter
             return;
         }
 
-        Animations.BreakShield(_lSecurity);
+        Animations.BreakShield(_lSecurity, false);
         Animations.BreakShield(_rSecurity, true, 0, delegate { Object.Destroy(_security); });
 
         SoundManager.Instance.PlaySfx("Audio/SFX/ui_shield_destroyed");
