@@ -321,6 +321,7 @@ public class Gameplay : KGUI, IBackCatcher
 		{
 			disasters.CompleteEvent(Disaster.Types.Cataclysm);
 			StopCataclysmEffect(1f);
+			AchievementProgress.IncreaseBy("Armageddon", 1);
 		}
 
 		_turns.IncreaseEffect();
@@ -372,6 +373,7 @@ public class Gameplay : KGUI, IBackCatcher
 			{
 				faction.ActiveDisorder = new Disorder(Disorder.Types.Plot);
 				player.TotalPlotsCount++;
+				AchievementProgress.IncreaseBy("Plots", 1);
 			}
 		}
 		else if (disorder.Type == Disorder.Types.Attempt)
@@ -637,6 +639,7 @@ public class Gameplay : KGUI, IBackCatcher
 		_turns.KillSecurity();
 		GameSession.Current.SecurityBought = false;
 		Player.RealPlayer.SecurityKilled++;
+		AchievementProgress.IncreaseBy("StoneWall", 1);
 		AvoidAttempt();
 	}
 

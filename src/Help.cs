@@ -126,8 +126,8 @@ public static class Help {
 
   //Game countrols
   public static void EndGame (bool manual = false) {
-    GameSession.Current.MoneySpend += GameSession.Current.Fee;
-    Player.RealPlayer.TotalMoneySpend += GameSession.Current.Fee;
+    GameSession.Current.MoneySpend -= GameSession.Current.Fee;
+    Player.RealPlayer.TotalMoneySpend -= GameSession.Current.Fee;
     Gameplay.Instance.HideGui();
     BackButtonHelper.Instance.Free(Gameplay.Instance);
     Gameplay.Instance.HideStatue();

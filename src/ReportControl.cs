@@ -149,6 +149,7 @@ public class ReportControl : KGUI, IGameState
                     && f.Reputation + answer.Value.Reputation[i] <= 3)
                 {
                     f.Warnings++;
+                    Alpha.Player.RealPlayer.WarningsCount++;
                     AchievementProgress.IncreaseBy("XXX", 1);
                 }
 
@@ -187,6 +188,8 @@ public class ReportControl : KGUI, IGameState
     private IEnumerator DelayedUpdate(float delay, Answer? a)
     {
         yield return new WaitForSeconds(delay);
+        for (int i = 0; i < GameSession.Current.Factions.Length; i++)
+            GameSession.Current.Factions[i].Reputation += a.Value.Reputation[i];
         UpdatePanel(a);
     }
 
@@ -405,7 +408,7 @@ public class ReportControl : KGUI, IGameState
 
     public void LoadState(GameSession session)
     {
-        Load(null, false, null, true, LoadChanges(session), true);
+        Load(null, false, null, true, LoadChanges(session), false);
         _continueButton.State = KButton.States.Normal;
     }
 
