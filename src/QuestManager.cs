@@ -89,6 +89,7 @@ public class QuestManager : MonoBehaviour
 
     public void CompleteQuest()
     {
+        if (QuestCompleted) return;
         Debug.LogFormat("Quest Completed: {0}", string.Format(LangLibrary.GetText(CurrentQuest.Key), CurrentQuest.TargetValue));
 
         Player.RealPlayer.StarCoins += CurrentQuest.Reward;

@@ -10,7 +10,7 @@ public class TutorialControl : KGUI, IBackCatcher
 	{
 		get
 		{
-			if (_instance == null)
+			if (_instance == null || _instance._destroying)
 			{
 				var g = new GameObject("Tutor");
 				_instance = g.AddComponent<TutorialControl>();
