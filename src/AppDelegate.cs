@@ -13,14 +13,14 @@ public class AppDelegate : AppDelegateBase
 
 	protected internal override void ApplicationInit()
 	{
-		SessionTicks = Player.RealPlayer.SafeUtcNow.Ticks;
-
 		Application.targetFrameRate = 60;
 
 		Input.multiTouchEnabled = false;
 
 		Player player = Player.RealPlayer;
 		player.LoadFromFile(); // must be first
+
+		SessionTicks = Player.RealPlayer.SafeUtcNow.Ticks;
 
 		LanguageManager.Instance.ChangeLanguage(Player.RealPlayer.Language);
 

@@ -53,7 +53,7 @@ public class BackButtonHelper : MonoBehaviour
             return;
 
         var catcher = _catchers.Last();
-        if (catcher == null)
+        if (catcher == null || catcher.Equals(null))
         {
             _catchers.Remove(catcher);
             this.InvokeNextCatcher();

@@ -213,7 +213,14 @@ public class MainMenuController : KGUI, IBackCatcher
 
 		BackButtonHelper.Instance.Add(this);
 
-		GameSession.Current.State = GameSession.States.MainMenu;
+		if (!SceneTranslatorManager.Instance.TransitionInProgress && GameSession.Current.State != GameSession.States.MainMenu)
+		{
+			SceneTranslatorManager.Instance.SwitchScene("Gameplay", new LinearSceneTranslator(LinearSceneTranslator.Type.Left));
+		}
+		else
+		{
+			GameSession.Current.State = GameSession.States.MainMenu;
+		}
 	}
 
 	protected override void OnDestroy()

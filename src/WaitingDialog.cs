@@ -96,6 +96,7 @@ public class WaitingDialog : BaseAnimationDialog
             _text.Text = LangLibrary.GetText("IAP.TransactionCanceled");
         }
         _indicator.gameObject.SetActive(false);
+        _indicator = null;
         _button.gameObject.SetActive(true);
     }
 
