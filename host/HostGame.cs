@@ -89,10 +89,15 @@ public static class HostGame {
 	}
 
 	static void Print(Transform t, int depth, StringBuilder sb) {
-		if (!t.gameObject.activeSelf) {
+		// a list's items scrolled out of view are inactive; they are listed (no drag here to bring them in)
+		bool scrolledOut = !t.gameObject.activeSelf && t.parent != null && t.parent.GetComponent<CarrouselMenu>() != null;
+		if (!t.gameObject.activeSelf && !scrolledOut) {
 			return;
 		}
 		sb.Append(' ', depth * 2).Append(t.name);
+		if (scrolledOut) {
+			sb.Append(" (scrolled out)");
+		}
 		var text = t.GetComponent<Alpha.TextLabel.TextLabel>();
 		if (text != null && !string.IsNullOrEmpty(text.Text)) {
 			sb.Append(" \"").Append(text.Text.Replace("\n", "\\n")).Append('"');

@@ -14,10 +14,15 @@ namespace SmartLocalization
 
 		Dictionary<string, string> _texts = new Dictionary<string, string>();
 
+		// loaded first, so that a culture without a file of its own still shows texts
+		const string DefaultLanguage = "en-US";
+
 		public static LanguageManager Instance {
 			get {
-				if (_instance == null)
+				if (_instance == null) {
 					_instance = new LanguageManager();
+					_instance.ChangeLanguage(DefaultLanguage);
+				}
 				return _instance;
 			}
 		}
