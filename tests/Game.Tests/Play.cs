@@ -16,8 +16,10 @@ public static class Play {
 
 	public static string Start(string data = null) {
 		data = data ?? NewDataFolder();
+		// what lives only in the process goes with it: a new start of the host begins without it
 		Player.RealPlayer = null;
 		GameSession.Current = null;
+		typeof(Events).GetField("_instanceInternal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		HostGame.Start(data);
 		return data;
 	}
@@ -30,6 +32,13 @@ public static class Play {
 
 	public static void Wait(float seconds) {
 		HostGame.Wait(seconds);
+	}
+
+	// The host quits (OnApplicationQuit) and its process ends: what only lives in the process (SceneController's
+	// shutting-down flag) goes with it, so the next Start is a new start of the host.
+	public static void Quit() {
+		HostGame.Quit();
+		typeof(Alpha.SceneController).GetField("_isShuttingDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
 	public static void NoScriptErrors() {
