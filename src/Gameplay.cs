@@ -182,6 +182,10 @@ public class Gameplay : KGUI, IBackCatcher
 				{
 					CreateScreen<QuestionControl>("Question").LoadState(session);
 				}
+				else if (session.NeedToCheckEvents)
+				{
+					StartFirstTurn();
+				}
 				else
 				{
 					_centralButton.Show(CentralButton.Types.BrokersBoard);
@@ -327,9 +331,9 @@ public class Gameplay : KGUI, IBackCatcher
 		_turns.IncreaseEffect();
 		QuestManager.Instance.Update();
 
-		// the new turn starts on the bare playing screen (no screen to bring back) with its events due
+		// the new turn waits for its audience on the bare playing screen, with its events due
 		session.NeedToCheckEvents = true;
-		session.State = GameSession.States.MainMenu;
+		session.State = GameSession.States.Audience;
 
 		if (!_centralButton.gameObject.activeSelf)
 			_centralButton.Show(true);

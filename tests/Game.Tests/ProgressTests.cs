@@ -28,7 +28,9 @@ public class ProgressTests {
 	}
 
 	// The app goes to the background (the player and the game are saved) and starts again.
+	// A new start of the host after the player has left the game for the main menu.
 	static void Restart(string data) {
+		GameSession.Current.State = GameSession.States.MainMenu;
 		HostGame.Pause(true);
 		Play.Start(data);
 	}

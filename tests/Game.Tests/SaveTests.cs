@@ -58,6 +58,15 @@ public class SaveTests {
 		Play.Wait(3);
 		Assert.Equal(GameSession.States.Report, GameSession.Current.State);
 		Assert.Contains(" ContinueButton", Play.Screen);
+
+		// between two turns: the next turn's audience is offered again
+		Play.Tap("ContinueButton");
+		Play.Wait(3);
+		Play.Quit();
+		Play.Start(data);
+		Play.Wait(3);
+		Assert.Equal(4, GameSession.Current.Turns);
+		Assert.Contains("CentralButton [Normal] <AudienceButton>", Play.Screen);
 		Play.NoScriptErrors();
 	}
 
