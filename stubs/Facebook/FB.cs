@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, the result interfaces and delegates):
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, the result interfaces and delegates):
 // a sign-in service that is never reachable here. It initialises at once and is never logged in; a login
 // answers cancelled and every other request answers with an error. Callbacks are called at once.
 using System.Collections.Generic;
@@ -7,36 +7,24 @@ using UnityEngine;
 namespace Facebook.Unity
 {
 	public delegate void InitDelegate();
-	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, POST }
 
 	public interface IResult
 	{
 		string Error { get; }
 		bool Cancelled { get; }
-		string RawResult { get; }
 		IDictionary<string, object> ResultDictionary { get; }
 	}
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IGraphResult : IResult
 	{
-		IList<object> ResultList { get; }
 		Texture2D Texture { get; }
-	}
-
-	public class AccessToken
-	{
-		public static AccessToken CurrentAccessToken { get { return null; } }
-
-		public string TokenString { get; private set; }
-		public string UserId { get; private set; }
 	}
 
 	// The one answer this service gives: cancelled, or failed with an error.
@@ -46,10 +34,7 @@ namespace Facebook.Unity
 
 		public string Error { get; private set; }
 		public bool Cancelled { get; private set; }
-		public string RawResult { get { return null; } }
 		public IDictionary<string, object> ResultDictionary { get { return null; } }
-		public AccessToken AccessToken { get { return null; } }
-		public IList<object> ResultList { get { return null; } }
 		public Texture2D Texture { get { return null; } }
 
 		internal static ResultContainer Cancel() {
@@ -63,14 +48,11 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
-
 		public static bool IsLoggedIn {
 			get { return false; }
 		}
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) {
-			IsInitialized = true;
+		public static void Init(InitDelegate onInitComplete = null) {
 			if (onInitComplete != null)
 				onInitComplete();
 		}
@@ -80,15 +62,10 @@ namespace Facebook.Unity
 				callback(ResultContainer.Cancel());
 		}
 
-		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
-			if (callback != null)
-				callback(ResultContainer.Cancel());
-		}
-
 		public static void LogOut() {
 		}
 
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null) {
 			if (callback != null)
 				callback(ResultContainer.Fail());
 		}

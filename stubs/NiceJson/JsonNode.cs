@@ -1,8 +1,7 @@
 // Stand-in for the NiceJson library (NiceJson: JsonNode, JsonObject, JsonArray, JsonBasic): a JSON tree parsed
-// with System.Text.Json, read through indexers and conversions, built by hand and written back as JSON text.
+// with System.Text.Json, read through indexers and conversions, and written back as JSON text.
 // A JSON null is a null node.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -23,7 +22,7 @@ namespace NiceJson
 				case JsonValueKind.Object:
 					var obj = new JsonObject();
 					foreach (JsonProperty p in e.EnumerateObject())
-						obj[p.Name] = FromElement(p.Value);
+						obj.Add(p.Name, FromElement(p.Value));
 					return obj;
 				case JsonValueKind.Array:
 					var array = new JsonArray();
@@ -48,12 +47,10 @@ namespace NiceJson
 
 		public virtual JsonNode this[string key] {
 			get { throw new InvalidOperationException("Not a JSON object"); }
-			set { throw new InvalidOperationException("Not a JSON object"); }
 		}
 
 		public virtual JsonNode this[int index] {
 			get { throw new InvalidOperationException("Not a JSON array"); }
-			set { throw new InvalidOperationException("Not a JSON array"); }
 		}
 
 		public virtual bool ContainsKey(string key) {
@@ -98,27 +95,18 @@ namespace NiceJson
 				node.WriteTo(sb);
 		}
 
-		public static implicit operator JsonNode(string value) { return value == null ? null : new JsonBasic(value); }
-		public static implicit operator JsonNode(int value) { return new JsonBasic((long)value); }
-		public static implicit operator JsonNode(long value) { return new JsonBasic(value); }
-		public static implicit operator JsonNode(float value) { return new JsonBasic((double)value); }
-		public static implicit operator JsonNode(double value) { return new JsonBasic(value); }
-		public static implicit operator JsonNode(bool value) { return new JsonBasic(value); }
-
 		public static implicit operator string(JsonNode node) { return node == null ? null : ((JsonBasic)node).AsString(); }
 		public static implicit operator int(JsonNode node) { return Convert.ToInt32(((JsonBasic)node).Value, CultureInfo.InvariantCulture); }
 		public static implicit operator long(JsonNode node) { return Convert.ToInt64(((JsonBasic)node).Value, CultureInfo.InvariantCulture); }
-		public static implicit operator float(JsonNode node) { return Convert.ToSingle(((JsonBasic)node).Value, CultureInfo.InvariantCulture); }
-		public static implicit operator double(JsonNode node) { return Convert.ToDouble(((JsonBasic)node).Value, CultureInfo.InvariantCulture); }
 		public static implicit operator bool(JsonNode node) { return Convert.ToBoolean(((JsonBasic)node).Value, CultureInfo.InvariantCulture); }
 	}
 
 	// A string, number (long or double) or boolean.
 	public class JsonBasic : JsonNode
 	{
-		public object Value { get; private set; }
+		internal object Value { get; private set; }
 
-		public JsonBasic(object value) {
+		internal JsonBasic(object value) {
 			Value = value;
 		}
 
@@ -138,14 +126,10 @@ namespace NiceJson
 		}
 	}
 
-	public class JsonObject : JsonNode, IEnumerable<KeyValuePair<string, JsonNode>>
+	public class JsonObject : JsonNode
 	{
 		readonly Dictionary<string, JsonNode> _values = new Dictionary<string, JsonNode>();
 		readonly List<string> _keys = new List<string>();
-
-		public int Count {
-			get { return _keys.Count; }
-		}
 
 		// A missing key answers null.
 		public override JsonNode this[string key] {
@@ -153,28 +137,16 @@ namespace NiceJson
 				JsonNode value;
 				return _values.TryGetValue(key, out value) ? value : null;
 			}
-			set {
-				if (!_values.ContainsKey(key))
-					_keys.Add(key);
-				_values[key] = value;
-			}
 		}
 
-		public void Add(string key, JsonNode value) {
-			this[key] = value;
+		internal void Add(string key, JsonNode value) {
+			if (!_values.ContainsKey(key))
+				_keys.Add(key);
+			_values[key] = value;
 		}
 
 		public override bool ContainsKey(string key) {
 			return _values.ContainsKey(key);
-		}
-
-		public IEnumerator<KeyValuePair<string, JsonNode>> GetEnumerator() {
-			foreach (string key in _keys)
-				yield return new KeyValuePair<string, JsonNode>(key, _values[key]);
-		}
-
-		IEnumerator IEnumerable.GetEnumerator() {
-			return GetEnumerator();
 		}
 
 		internal override void WriteTo(StringBuilder sb) {
@@ -189,7 +161,7 @@ namespace NiceJson
 		}
 	}
 
-	public class JsonArray : JsonNode, IEnumerable<JsonNode>
+	public class JsonArray : JsonNode
 	{
 		readonly List<JsonNode> _items = new List<JsonNode>();
 
@@ -199,19 +171,10 @@ namespace NiceJson
 
 		public override JsonNode this[int index] {
 			get { return _items[index]; }
-			set { _items[index] = value; }
 		}
 
-		public void Add(JsonNode item) {
+		internal void Add(JsonNode item) {
 			_items.Add(item);
-		}
-
-		public IEnumerator<JsonNode> GetEnumerator() {
-			return _items.GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator() {
-			return GetEnumerator();
 		}
 
 		internal override void WriteTo(StringBuilder sb) {

@@ -9,17 +9,15 @@ namespace TouchScript.Gestures
 	public class GestureStateChangeEventArgs : EventArgs
 	{
 		public Gesture.GestureState State { get; private set; }
-		public Gesture.GestureState PreviousState { get; private set; }
 
-		public GestureStateChangeEventArgs(Gesture.GestureState state, Gesture.GestureState previousState) {
+		public GestureStateChangeEventArgs(Gesture.GestureState state) {
 			State = state;
-			PreviousState = previousState;
 		}
 	}
 
 	public abstract class Gesture : MonoBehaviour
 	{
-		public enum GestureState { Possible, Began, Changed, Ended, Cancelled, Failed, Recognized = Ended }
+		public enum GestureState { Possible, Ended }
 
 		public GestureState State { get; private set; }
 		public Vector2 ScreenPosition { get; private set; }
@@ -29,10 +27,9 @@ namespace TouchScript.Gestures
 		// A touch at screenPosition completes this gesture: it ends, its listeners hear it, and it is ready again.
 		internal void Recognize(Vector2 screenPosition) {
 			ScreenPosition = screenPosition;
-			GestureState previous = State;
 			State = GestureState.Ended;
 			if (StateChanged != null)
-				StateChanged(this, new GestureStateChangeEventArgs(State, previous));
+				StateChanged(this, new GestureStateChangeEventArgs(State));
 			State = GestureState.Possible;
 		}
 	}

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal static Exception NotAvailable() => new NotSupportedException("Android Java bridge is not available on this machine");
 
         protected AndroidJavaObject() { }
-        public AndroidJavaObject(string className, params object[] args) { throw NotAvailable(); }
 
         public void Call(string methodName, params object[] args) { throw NotAvailable(); }
         public T Call<T>(string methodName, params object[] args) { throw NotAvailable(); }

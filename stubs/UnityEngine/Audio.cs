@@ -4,21 +4,19 @@ namespace UnityEngine
     // Clips loaded through Resources are blank placeholders named after their path, of length 0.
     public class AudioClip : Object
     {
-        public float length { get; internal set; }
+        public float length => 0f;
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 

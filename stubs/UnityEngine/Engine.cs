@@ -1,4 +1,4 @@
-// Stand-in only (no such class in Unity): the frame loop that the host and the tests drive.
+// Stand-in only (no such class in Unity): the frame loop that the host and the tests drive (one Step a frame).
 // Engine.Step runs one frame: time, pending scene loads, Start, Update, coroutines, LateUpdate,
 // end-of-frame coroutines, then the frame's destructions. It also keeps the registry of live objects.
 using System;
@@ -12,8 +12,6 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 1f / 60f;
-
         static readonly List<GameObject> _objects = new List<GameObject>();
         static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> _startQueue = new List<MonoBehaviour>();
@@ -29,7 +27,6 @@ namespace UnityEngine
 
         // --- the frame
 
-        public static void Step() { Step(FrameTime); }
         public static void Step(float dt) {
             Time.Advance(dt);
             Input.NextFrame();
@@ -51,11 +48,6 @@ namespace UnityEngine
             _objects.RemoveAll(o => o._destroyed);
             _behaviours.RemoveAll(b => b._destroyed);
             _coroutines.RemoveAll(c => c._done);
-        }
-
-        /// <summary>Runs the frames of that many seconds of game time at a fixed 1/60 s.</summary>
-        public static void Run(float seconds) {
-            for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--) Step(FrameTime);
         }
 
         /// <summary>Forgets every object, scene, coroutine and the time (scene builders stay registered).</summary>
@@ -137,10 +129,7 @@ namespace UnityEngine
         internal static void Deactivate(GameObject go) {
             foreach (Component c in go._components.ToArray())
                 if (c is MonoBehaviour b) {
-                    if (b._onEnabled) {
-                        b._onEnabled = false;
-                        Message(b, "OnDisable");
-                    }
+                    Disable(b);
                     StopCoroutines(x => x._owner == b);
                 }
             foreach (Transform t in go.transform._children.ToArray())
@@ -150,10 +139,14 @@ namespace UnityEngine
         internal static void EnabledChanged(MonoBehaviour b) {
             if (b._destroyed || !b._awoken || !b._gameObject.activeInHierarchy) return;
             if (b._enabled) Awaken(b);
-            else if (b._onEnabled) {
-                b._onEnabled = false;
-                Message(b, "OnDisable");
-            }
+            else Disable(b);
+        }
+
+        // OnDisable, once after each OnEnable
+        static void Disable(MonoBehaviour b) {
+            if (!b._onEnabled) return;
+            b._onEnabled = false;
+            Message(b, "OnDisable");
         }
 
         static void RunStarts() {
@@ -215,10 +208,7 @@ namespace UnityEngine
 
         static void DestroyComponent(Component c) {
             if (c is MonoBehaviour b) {
-                if (b._onEnabled) {
-                    b._onEnabled = false;
-                    Message(b, "OnDisable");
-                }
+                Disable(b);
                 if (b._awoken) Message(b, "OnDestroy");
                 StopCoroutines(x => x._owner == b);
             }

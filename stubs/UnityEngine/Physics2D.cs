@@ -13,10 +13,6 @@ namespace UnityEngine
 
     public class PolygonCollider2D : Collider2D
     {
-        Vector2[][] _paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-
-        public Vector2[] points { get => _paths[0]; set => _paths[0] = value; }
-        public int pathCount { get => _paths.Length; set => System.Array.Resize(ref _paths, value); }
-        public void SetPath(int index, Vector2[] points) { _paths[index] = points; }
+        public Vector2[] points { get; set; }
     }
 }

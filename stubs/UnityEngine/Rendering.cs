@@ -45,21 +45,16 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh _mesh;
-        public Mesh sharedMesh { get => _mesh; set => _mesh = value; }
         public Mesh mesh { get => _mesh ?? (_mesh = new Mesh()); set => _mesh = value; }
     }
 
     public enum SpriteMeshType { FullRect, Tight }
 
+    // A sprite is known by its texture's name only: nothing is drawn.
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) =>
+            new Sprite { name = texture != null ? texture.name : "" };
     }
 
     public class SpriteRenderer : Renderer
@@ -76,7 +71,6 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector4[] tangents { get; set; } = new Vector4[0];
-        public Bounds bounds { get; set; }
         public int vertexCount => vertices.Length;
 
         public void MarkDynamic() { }
@@ -84,22 +78,9 @@ namespace UnityEngine
             vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0];
             colors = new Color[0]; normals = new Vector3[0]; tangents = new Vector4[0];
         }
-        public void RecalculateBounds() {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (var v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-        public void RecalculateNormals() {
-            var n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3) {
-                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-                Vector3 f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
-        }
+        // nothing reads a mesh's bounds or normals here: there is nothing to recalculate
+        public void RecalculateBounds() { }
+        public void RecalculateNormals() { }
     }
 
     public class Shader : Object
@@ -125,21 +106,14 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Color color { get => Get("_Color", Color.white); set => Set("_Color", value); }
+        public Texture mainTexture { get => Get<Texture>("_MainTex", null); set => Set("_MainTex", value); }
         public Vector2 mainTextureOffset { get => Get("_MainTex_ST_offset", Vector2.zero); set => Set("_MainTex_ST_offset", value); }
         public Vector2 mainTextureScale { get => Get("_MainTex_ST_scale", Vector2.one); set => Set("_MainTex_ST_scale", value); }
 
         T Get<T>(string name, T fallback) => _props.TryGetValue(name, out var v) && v is T t ? t : fallback;
         void Set(string name, object value) { _props = _props.SetItem(name, value); }
-        public void SetColor(string name, Color value) { Set(name, value); }
-        public Color GetColor(string name) => Get(name, Color.white);
-        public void SetFloat(string name, float value) { Set(name, value); }
-        public float GetFloat(string name) => Get(name, 0f);
         public void SetInt(string name, int value) { Set(name, (float)value); }
-        public int GetInt(string name) => (int)Get(name, 0f);
-        public void SetTexture(string name, Texture value) { Set(name, value); }
-        public Texture GetTexture(string name) => Get<Texture>(name, null);
         public bool SetPass(int pass) => true;
     }
 
@@ -154,21 +128,19 @@ namespace UnityEngine
     // Holds real pixels (bottom row first, as in Unity). Nothing is rendered here, so ReadPixels reads a black screen.
     public class Texture2D : Texture
     {
-        Color[] _pixels;
+        readonly Color[] _pixels;
+        readonly TextureFormat _format;
 
         internal Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height, TextureFormat format = TextureFormat.RGBA32, bool mipmap = true) {
-            this.width = width; this.height = height; this.format = format; name = "";
+            this.width = width; this.height = height; _format = format; name = "";
             _pixels = new Color[width * height];
         }
 
-        public TextureFormat format { get; private set; }
-
         public void SetPixel(int x, int y, Color c) {
             if (x >= 0 && y >= 0 && x < width && y < height)
-                _pixels[y * width + x] = format == TextureFormat.Alpha8 ? new Color(1f, 1f, 1f, c.a) : c;
+                _pixels[y * width + x] = _format == TextureFormat.Alpha8 ? new Color(1f, 1f, 1f, c.a) : c;
         }
-        public Color GetPixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void Apply(bool updateMipmaps = true) { }
         public void ReadPixels(Rect source, int destX, int destY) {
             for (int y = 0; y < (int)source.height; y++)

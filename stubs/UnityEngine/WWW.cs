@@ -39,7 +39,6 @@ namespace UnityEngine
             return host == "localhost" || (IPAddress.TryParse(host, out IPAddress ip) && IPAddress.IsLoopback(ip));
         }
 
-        public bool isDone => _isDone;
         public string error => _isDone ? _error : null;
         public string text => _isDone && _error == null ? Encoding.UTF8.GetString(_bytes) : "";
         public override bool keepWaiting => !_isDone;

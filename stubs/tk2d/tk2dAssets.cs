@@ -67,16 +67,13 @@ public class tk2dSpriteAnimation : Object
 {
 }
 
-// Plays a clip of its Library by name; with no art, playing only records the clip and its speed.
+// Plays a clip of its Library by name; with no art, there is nothing to play.
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	public tk2dSpriteAnimation Library;
 	public float ClipFps;
 
-	string _clipName;
-
 	public void Play(string clipName) {
-		_clipName = clipName;
 	}
 }
 

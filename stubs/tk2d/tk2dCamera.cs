@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit's camera (tk2dCamera, tk2dCameraSettings): the native resolution the game is laid
 // out in (set by the prefab), pixels per metre, and the screen extents: the native area in world units,
-// origin at its lower left. On waking it makes its object's Camera orthographic over the native height.
+// origin at its lower left. On waking it sets its object's Camera to show the native height.
 using UnityEngine;
 
 public class tk2dCameraSettings
@@ -22,7 +22,6 @@ public class tk2dCamera : MonoBehaviour
 	void Awake() {
 		Camera camera = GetComponent<Camera>();
 		if (camera != null) {
-			camera.orthographic = true;
 			camera.orthographicSize = nativeResolutionHeight * 0.5f / _settings.orthographicPixelsPerMeter;
 		}
 	}

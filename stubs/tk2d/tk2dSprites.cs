@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite, tk2dClippedSprite):
-// each holds its collection and sprite, colour, scale, flips and sorting order, and answers its bounds;
+// each holds its sprite, colour, scale, flips and sorting order, and answers its bounds;
 // it keeps a MeshFilter and a MeshRenderer on its object as tk2d does, but nothing is drawn.
 using UnityEngine;
 
@@ -7,14 +7,12 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 {
 	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
 
-	tk2dSpriteCollectionData _collection;
 	tk2dSpriteDefinition _definition;
 	Color _color = Color.white;
 	Vector3 _scale = Vector3.one;
 	int _sortingOrder;
 
 	// What the sprite shows (read by the host's screen listing).
-	public tk2dSpriteCollectionData Collection { get { return _collection; } }
 	public tk2dSpriteDefinition CurrentSprite { get { return _definition; } }
 
 	public Color color {
@@ -51,7 +49,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 
 	public bool SetSprite(tk2dSpriteCollectionData collection, string spriteName) {
 		EnsureMesh();
-		_collection = collection;
 		if (collection == null) {
 			_definition = null;
 			return false;
@@ -101,23 +98,13 @@ public class tk2dSprite : tk2dBaseSprite
 // A nine-slice sprite: its size is its dimensions (in pixels, one unit per pixel), placed by its anchor.
 public class tk2dSlicedSprite : tk2dBaseSprite
 {
-	Vector2 _dimensions;
-	Anchor _anchor = Anchor.MiddleCenter;
-
 	public float borderLeft;
 	public float borderRight;
 	public float borderTop;
 	public float borderBottom;
 
-	public Vector2 dimensions {
-		get { return _dimensions; }
-		set { _dimensions = value; }
-	}
-
-	public Anchor anchor {
-		get { return _anchor; }
-		set { _anchor = value; }
-	}
+	public Vector2 dimensions { get; set; }
+	public Anchor anchor { get; set; } = Anchor.MiddleCenter;
 
 	public void SetBorder(float left, float bottom, float right, float top) {
 		borderLeft = left;
@@ -128,13 +115,13 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
 	// A new sliced sprite starts at the size of its first sprite.
 	protected override void OnSpriteChanged() {
-		if (_dimensions.x == 0 && _dimensions.y == 0 && CurrentSprite != null)
-			_dimensions = CurrentSprite.LocalRect.size;
+		if (dimensions.x == 0 && dimensions.y == 0 && CurrentSprite != null)
+			dimensions = CurrentSprite.LocalRect.size;
 	}
 
 	protected override Rect LocalRect() {
-		float w = _dimensions.x, h = _dimensions.y;
-		int column = (int)_anchor % 3, row = (int)_anchor / 3;
+		float w = dimensions.x, h = dimensions.y;
+		int column = (int)anchor % 3, row = (int)anchor / 3;
 		return new Rect(-w * 0.5f * column, -h * 0.5f * row, w, h);
 	}
 }
@@ -142,15 +129,11 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 // A sprite showing only ClipRect, a rectangle in the sprite's own 0..1 coordinates.
 public class tk2dClippedSprite : tk2dBaseSprite
 {
-	Rect _clipRect = new Rect(0, 0, 1, 1);
-
-	public Rect ClipRect {
-		get { return _clipRect; }
-		set { _clipRect = value; }
-	}
+	public Rect ClipRect { get; set; } = new Rect(0, 0, 1, 1);
 
 	protected override Rect LocalRect() {
 		Rect r = base.LocalRect();
-		return new Rect(r.x + r.width * _clipRect.x, r.y + r.height * _clipRect.y, r.width * _clipRect.width, r.height * _clipRect.height);
+		Rect c = ClipRect;
+		return new Rect(r.x + r.width * c.x, r.y + r.height * c.y, r.width * c.width, r.height * c.height);
 	}
 }
