@@ -21,15 +21,9 @@ public class BrokersBoardDialog : PanelDialog
     {
         DefaultCloseAnswer = DialogResult.Cancel;
 
-        var contentWidth = LoadCard(LangLibrary.GetText("Broker.Upgrade"), Color.black, Color.white);
+        LoadCard(LangLibrary.GetText("Broker.Upgrade"), Color.black, Color.white);
 
-        var stats = new GameObject("Stats").AddComponent<KText>();
-        stats.FontPath = Constants.BOOK_FONT_PATH;
-        stats.FontSize = 30;
-        stats.Color = Color.black;
-        stats.MaxWidth = contentWidth * 0.9f - 16;
-        stats.Text = string.Format(LangLibrary.GetText("Broker.Stats"), next.Income, Help.FormatMoney(next.Capacity));
-        stats.Load();
+        var stats = CreateText("Stats", string.Format(LangLibrary.GetText("Broker.Stats"), next.Income, Help.FormatMoney(next.Capacity)), 30);
 
         var upgradeButton = new GameObject("UpgradeButton").AddComponent<DialogButton>();
         upgradeButton.Load(LangLibrary.GetText("Broker.Upgrade"), DialogButton.Resource.Money, current.Upgrade);

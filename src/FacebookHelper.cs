@@ -19,22 +19,14 @@ public static class FacebookHelper
 	public static Profile User;
 	public static Profile Leader;
 
-	public static void Init(Action callBack)
+	public static void Init(InitDelegate callBack)
 	{
-		FB.Init(() =>
-		{
-			if (callBack != null)
-				callBack();
-		});
+		FB.Init(callBack);
 	}
 
-	public static void Login(Action<ILoginResult> callBack)
+	public static void Login(FacebookDelegate<ILoginResult> callBack)
 	{
-		FB.LogInWithReadPermissions(PERMISSIONS, result =>
-		{
-			if (callBack != null)
-				callBack(result);
-		});
+		FB.LogInWithReadPermissions(PERMISSIONS, callBack);
 	}
 
 	public static void Logout()

@@ -42,8 +42,6 @@ public class GameSession : ISerializable
 	private Factions _factions;
 	private Disasters _disasters;
 
-	private bool _loaded;
-
 	#endregion
 
 	#region [Public vars]
@@ -174,9 +172,7 @@ public class GameSession : ISerializable
 	// Must be called on GameSession.Current (factions and disasters read it while loading).
 	public bool Load()
 	{
-		_loaded = false;
-		Storage.Load(this, FILE_NAME);
-		return _loaded;
+		return Storage.Load(this, FILE_NAME);
 	}
 
 	#endregion
@@ -247,8 +243,6 @@ public class GameSession : ISerializable
 			string key = reader.ReadString();
 			StateValues[key] = reader.ReadBoolean() ? new SerializableValue(reader) : null;
 		}
-
-		_loaded = true;
 	}
 
 	#endregion

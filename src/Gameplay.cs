@@ -335,9 +335,7 @@ public class Gameplay : KGUI, IBackCatcher
 		session.NeedToCheckEvents = true;
 		session.State = GameSession.States.Audience;
 
-		if (!_centralButton.gameObject.activeSelf)
-			_centralButton.Show(true);
-		_centralButton.SetType(CentralButton.Types.Audience);
+		ShowAudienceButton();
 		SceneController.Instance.TouchEnabled = true;
 
 		if (session.Turns % STATUE_PERIOD == 0)
@@ -797,9 +795,7 @@ public class Gameplay : KGUI, IBackCatcher
 		PlayMusic(Audio.StatuePrayersBgm);
 
 		// the audience button leaves the statue
-		if (!_centralButton.gameObject.activeSelf)
-			_centralButton.Show(true);
-		_centralButton.SetType(CentralButton.Types.Audience);
+		ShowAudienceButton();
 
 		if (build)
 			StartCoroutine(BuildStatue());
@@ -854,6 +850,13 @@ public class Gameplay : KGUI, IBackCatcher
 		AudienceFactions audience = RootControl as AudienceFactions;
 		if (audience != null)
 			audience.FixHintPosition();
+	}
+
+	private void ShowAudienceButton()
+	{
+		if (!_centralButton.gameObject.activeSelf)
+			_centralButton.Show(true);
+		_centralButton.SetType(CentralButton.Types.Audience);
 	}
 
 	private T CreateScreen<T>(string name) where T : Component

@@ -29,15 +29,9 @@ public class NoAdsDialog : PanelDialog
     {
         DefaultCloseAnswer = DialogResult.Cancel;
 
-        var contentWidth = LoadCard(LangLibrary.GetText("NoAds.Title"), Color.white, Palette.Red);
+        LoadCard(LangLibrary.GetText("NoAds.Title"), Color.white, Palette.Red);
 
-        _text = new GameObject("Text").AddComponent<KText>();
-        _text.FontPath = Constants.BOOK_FONT_PATH;
-        _text.FontSize = 30;
-        _text.Color = Color.black;
-        _text.MaxWidth = contentWidth * 0.9f - 16;
-        _text.Text = string.Format(LangLibrary.GetText("NoAds.Text"), Help.FormatMoney(GameConst.IAP_REMOVE_ADS_BONUS));
-        _text.Load();
+        _text = CreateText("Text", string.Format(LangLibrary.GetText("NoAds.Text"), Help.FormatMoney(GameConst.IAP_REMOVE_ADS_BONUS)), 30);
 
         _buyButton = new GameObject("BuyButton").AddComponent<KSlicedButton>();
         _buyButton.CollectionPath = Constants.ATLAS_GAMEPLAY;

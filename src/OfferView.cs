@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 internal static class OfferView
 {
-    public const float ICON_X = 90;
-    public const float TEXT_X = 190;
+    private const float ICON_X = 90;
+    private const float TEXT_X = 190;
 
     public static KSlicedSprite Back(GameOffer offer, Color color)
     {

@@ -11,14 +11,16 @@ public abstract class PanelDialog : BaseAnimationDialog
     private const int OFFSET = 40;
 
     private KText _title;
-    private float _contentWidth;
 
     protected KSpriteButton _closeButton;
 
     public override Vector2 Size => _back.Size;
 
-    /// <summary>Builds the back and the title; returns the width the content may take.</summary>
-    protected float LoadCard(string title, Color titleColor, Color backColor)
+    // the width the content may take
+    private static float ContentWidth => Help.ScreenSize.x * 0.9f;
+
+    /// <summary>Builds the back and the title.</summary>
+    protected void LoadCard(string title, Color titleColor, Color backColor)
     {
         _targets = new Dictionary<IActionTarget, bool>();
 
@@ -29,16 +31,25 @@ public abstract class PanelDialog : BaseAnimationDialog
         ((KSlicedSprite)_back).SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
         gameObject.layer = Constants.DIALOG_LAYER;
 
-        _contentWidth = Help.ScreenSize.x * 0.9f;
-
         _title = new GameObject("Title").AddComponent<KText>();
         _title.FontPath = Constants.CAPTION_FONT_PATH;
         _title.FontSize = 42;
         _title.Color = titleColor;
         _title.Text = title;
         _title.Load();
+    }
 
-        return _contentWidth;
+    /// <summary>A black text of the content, in the book font, as wide as the content may take.</summary>
+    protected KText CreateText(string name, string text, int fontSize)
+    {
+        var label = new GameObject(name).AddComponent<KText>();
+        label.FontPath = Constants.BOOK_FONT_PATH;
+        label.FontSize = fontSize;
+        label.Color = Color.black;
+        label.MaxWidth = ContentWidth * 0.9f - 16;
+        label.Text = text;
+        label.Load();
+        return label;
     }
 
     /// <summary>Stacks the title and the items in the "Panel", sizes the back and adds the close button.</summary>
@@ -60,7 +71,7 @@ public abstract class PanelDialog : BaseAnimationDialog
         }
         _panel.Sort();
 
-        _back.Size = new Vector3(_contentWidth + 16f, _panel.Size.y + OFFSET + 80, 0f);
+        _back.Size = new Vector3(ContentWidth + 16f, _panel.Size.y + OFFSET + 80, 0f);
         _title.transform.Translate(0f, 0f, -4f);
         items[0].transform.Translate(0f, 0f, -2f);
 

@@ -157,29 +157,13 @@ public class PopupDialog : BaseAnimationDialog
             }
             else
             {
-                YesButton = new GameObject("Yes").AddComponent<KSimpleButton>();
-                YesButton.transform.parent = buttons.transform;
-                YesButton.Layer = Constants.DIALOG_LAYER;
-                YesButton.SortingOrder = 1;
-                YesButton.FontPath = Constants.CAPTION_FONT_PATH;
-                YesButton.FontSize = 40;
-                YesButton.Text = mode == MessageMode.Ask ? LangLibrary.GetText("Game.YesAnswer") : "Ok";
-                YesButton.Size = KSimpleButton.DEFAULT_SIZE;
-                YesButton.NormalColor = Palette.DarkRed;
+                YesButton = CreateButton("Yes", buttons.transform, mode == MessageMode.Ask ? LangLibrary.GetText("Game.YesAnswer") : "Ok", Palette.DarkRed);
                 YesButton.OnPressed += (sender, e) => OnCloseHandler(DialogResult.Positive);
                 YesButton.transform.localPosition = new Vector3(0, 0, -0.1f);
 
                 if (mode == MessageMode.Ask)
                 {
-                    NoButton = new GameObject("No").AddComponent<KSimpleButton>();
-                    NoButton.transform.parent = buttons.transform;
-                    NoButton.Layer = Constants.DIALOG_LAYER;
-                    NoButton.SortingOrder = 1;
-                    NoButton.FontPath = Constants.CAPTION_FONT_PATH;
-                    NoButton.FontSize = 40;
-                    NoButton.Text = LangLibrary.GetText("Game.NoAnswer");
-                    NoButton.Size = KSimpleButton.DEFAULT_SIZE;
-                    NoButton.NormalColor = Palette.LightTeal;
+                    NoButton = CreateButton("No", buttons.transform, LangLibrary.GetText("Game.NoAnswer"), Palette.LightTeal);
                     NoButton.TextColor = Color.black;
                     NoButton.Load();
                     NoButton.OnPressed += (sender, e) => OnCloseHandler(DialogResult.Negative);
@@ -214,6 +198,20 @@ public class PopupDialog : BaseAnimationDialog
         }
 
         base.Load();
+    }
+
+    static KSimpleButton CreateButton(string name, Transform parent, string text, Color color)
+    {
+        var button = new GameObject(name).AddComponent<KSimpleButton>();
+        button.transform.parent = parent;
+        button.Layer = Constants.DIALOG_LAYER;
+        button.SortingOrder = 1;
+        button.FontPath = Constants.CAPTION_FONT_PATH;
+        button.FontSize = 40;
+        button.Text = text;
+        button.Size = KSimpleButton.DEFAULT_SIZE;
+        button.NormalColor = color;
+        return button;
     }
 
     void AutoClose()

@@ -49,15 +49,9 @@ public class PurchaseDialog : PanelDialog
                 break;
         }
 
-        var contentWidth = LoadCard(LangLibrary.GetText("Market.Title"), Color.black, Color.white);
+        LoadCard(LangLibrary.GetText("Market.Title"), Color.black, Color.white);
 
-        var text = new GameObject("Text").AddComponent<KText>();
-        text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 28;
-        text.Color = Color.black;
-        text.MaxWidth = contentWidth * 0.9f - 16;
-        text.Text = LangLibrary.GetText("Purchase." + product);
-        text.Load();
+        var text = CreateText("Text", LangLibrary.GetText("Purchase." + product), 28);
 
         var item = new GameObject("Item").AddComponent<PurchaseItem>();
         item.Load(icon, count, Palette.MoneyGreen);

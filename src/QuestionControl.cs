@@ -132,7 +132,8 @@ public class QuestionControl : KGUI, IGameState
 		AnimateIn();
 	}
 
-	// The faction's next question of that kind, not yet asked in this session.
+	// The faction's next question of that kind, not yet asked in this session (the faction's lists leave out
+	// the session's removed questions).
 	private Question NextQuestion(bool plot)
 	{
 		List<Question> questions = plot ? _faction.PlotQuestions : _faction.Questions;
@@ -142,11 +143,7 @@ public class QuestionControl : KGUI, IGameState
 			questions = plot ? _faction.PlotQuestions : _faction.Questions;
 		}
 
-		List<Question> left = questions.FindAll(q => !GameSession.Current.RemovedQuestions.Contains(q.Id));
-		if (left.Count == 0)
-			left = questions;
-
-		return left[Help.Random.Next(left.Count)];
+		return questions[Help.Random.Next(questions.Count)];
 	}
 
 	private DialogButton CreateAnswerButton(string name, Answer answer, bool positive, float y)

@@ -25,7 +25,7 @@ public class RadialGradient : KGUI
 	#region Properties
 	public override Color Color
 	{
-		get { return new Color(_color.r, _color.g, _color.b, Opacity); }
+		get { return _color.SetOpacity(Opacity); }
 		set {
 			_color = value;
 			Opacity = value.a;

@@ -5,17 +5,15 @@ using UnityEngine;
 /// </summary>
 public class RectIcon : RectMesh
 {
-	KSprite _icon;
-
 	public void Build(Vector3 size, Color color, string collectionPath, string spriteName)
 	{
 		Build(size, color);
 
-		_icon = new GameObject("Icon").AddComponent<KSprite>();
-		_icon.transform.parent = transform;
-		_icon.transform.localPosition = new Vector3(0, 0, -0.01f);
-		_icon.Layer = gameObject.layer;
-		_icon.SortingOrder = SortingOrder;
-		_icon.Load(collectionPath, spriteName);
+		var icon = new GameObject("Icon").AddComponent<KSprite>();
+		icon.transform.parent = transform;
+		icon.transform.localPosition = new Vector3(0, 0, -0.01f);
+		icon.Layer = gameObject.layer;
+		icon.SortingOrder = SortingOrder;
+		icon.Load(collectionPath, spriteName);
 	}
 }

@@ -141,7 +141,7 @@ public class ShurikenMesh : KGUI
 	{
 		var colors = new Color[_puffs.Count * (RIM + 1)];
 		for (int i = 0; i < colors.Length; i++)
-			colors[i] = i % (RIM + 1) == 0 ? _color : new Color(_color.r, _color.g, _color.b, 0f);
+			colors[i] = i % (RIM + 1) == 0 ? _color : _color.SetOpacity(0f);
 		_mesh.colors = colors;
 	}
 	#endregion

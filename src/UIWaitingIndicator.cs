@@ -100,7 +100,7 @@ public class UIWaitingIndicator : KGUI
 		for (int i = 0; i < DOTS; i++)
 		{
 			int behind = (_head - i + DOTS) % DOTS;
-			var c = new Color(_color.r, _color.g, _color.b, _color.a * (1f - (float)behind / DOTS));
+			var c = _color.SetOpacity(_color.a * (1f - (float)behind / DOTS));
 			for (int k = 0; k < 4; k++)
 				colors[i * 4 + k] = c;
 		}

@@ -24,19 +24,20 @@ namespace Alpha
 		}
 
 		/// <summary>
-		/// Reads the object from its file. When there is no such file the object is left as it is.
+		/// Reads the object from its file; false when there is no such file (the object is left as it is).
 		/// </summary>
-		public static void Load(ISerializable obj, string fileName)
+		public static bool Load(ISerializable obj, string fileName)
 		{
 			string path = GetPath(fileName);
 			if (!File.Exists(path))
-				return;
+				return false;
 
 			using (FileStream stream = File.OpenRead(path))
 			using (BinaryReader reader = new BinaryReader(stream))
 			{
 				obj.Deserialize(reader);
 			}
+			return true;
 		}
 	}
 }

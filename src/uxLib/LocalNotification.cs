@@ -8,14 +8,12 @@ namespace uxLib
         public readonly string Id;
         public readonly string Title;
         public readonly string Text;
-        public readonly int BadgeNumber;
 
-        public LocalNotification(string id, string title, string text, int badgeNumber)
+        public LocalNotification(string id, string title, string text)
         {
             Id = id;
             Title = title;
             Text = text;
-            BadgeNumber = badgeNumber;
         }
     }
 }

@@ -49,10 +49,11 @@ namespace uxLib
 
         /// <summary>
         /// Schedules a notification with the application's name as its title.
+        /// The platforms here show no badge: badgeNumber is not kept.
         /// </summary>
         public void ScheduleNotification(string id, string text, int badgeNumber, DateTime date)
         {
-            ScheduleNotification(new LocalNotification(id, Application.productName, text, badgeNumber), date);
+            ScheduleNotification(new LocalNotification(id, Application.productName, text), date);
         }
 
         /// <summary>

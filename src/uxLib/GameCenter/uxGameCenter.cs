@@ -46,11 +46,6 @@ namespace uxLib.GameCenter
         /// </summary>
         public event Action<uxAchievement> AchievementChanged;
 
-        /// <summary>
-        /// A leaderboard's score has grown (in the game or from the service).
-        /// </summary>
-        public event Action<uxLeaderboard> LeaderboardChanged;
-
         public uxAchievementsCollection Achievements { get { return _achievements; } }
 
         public uxLeaderboardsCollection Leaderboards { get { return _leaderboards; } }
@@ -163,9 +158,9 @@ namespace uxLib.GameCenter
             if (AchievementChanged != null) AchievementChanged(achievement);
         }
 
+        // a leaderboard's score has grown: nothing in the game follows it
         internal void OnLeaderboardChanged(uxLeaderboard leaderboard)
         {
-            if (LeaderboardChanged != null) LeaderboardChanged(leaderboard);
         }
     }
 }
