@@ -29,12 +29,9 @@ public class EventTests : IDisposable {
 
 	// A new game, the tutorial already done; the dice roll high (no chance event) unless a test says otherwise.
 	static GameSession NewGame(out Dice dice) {
-		Play.Start();
-		Player.RealPlayer.SkipTutorial();
-		Play.Tap("Campaign");
-		Play.Wait(3);
+		var session = Play.NewGame();
 		dice = SetDice(0.99);
-		return GameSession.Current;
+		return session;
 	}
 
 	// Audience of the turn with its events due.
@@ -56,17 +53,6 @@ public class EventTests : IDisposable {
 	static void Continue() {
 		Play.Tap("ContinueButton");
 		Play.Wait(2);
-	}
-
-	static int Achievement(string name) {
-		return ((Achievement)uxGameCenter.Instance.Achievements.Find(uxAssembly.Instance.GetAchievementId(name))).Value;
-	}
-
-	static int[] Reputations(GameSession session) {
-		var r = new int[6];
-		for (int i = 0; i < 6; i++)
-			r[i] = session.Factions[i].Reputation;
-		return r;
 	}
 
 	// the reason lit in the "why" dialog
@@ -104,6 +90,8 @@ public class EventTests : IDisposable {
 		police.Jailed = 1;
 		Audience();
 		Assert.Contains("Police [Disabled]", Play.Screen);
+		Play.Tap("Police");                                        // a jailed faction is not received
+		Assert.DoesNotContain("Splash", Play.Screen);
 		Answer("Oligarchs");
 		Assert.Equal(0, police.Jailed);
 		Assert.Equal(Disorder.Types.Attempt, police.ActiveDisorder.Type);
@@ -129,7 +117,7 @@ public class EventTests : IDisposable {
 		Assert.False(session.SecurityBought);
 		Assert.DoesNotContain("<LSecurity>", Play.Screen);
 		Assert.Equal(1, Player.RealPlayer.SecurityKilled);
-		Assert.Equal(1, Achievement("StoneWall"));
+		Assert.Equal(1, Play.Achievement("StoneWall").Value);
 		Assert.Equal(1, Player.RealPlayer.AttempAvoided);
 		Assert.Equal(turns + 1, session.Turns);
 		Assert.Contains("<AudienceButton>", Play.Screen);
@@ -161,19 +149,19 @@ public class EventTests : IDisposable {
 
 		// the army at ten weapons wins it: victory, then +1 to every faction but the army
 		session.Factions.Military.Reputation = 10;
-		var before = Reputations(session);
+		var before = Play.Reputations();
 		Audience();
 		Assert.Contains("Title \"VICTORY!\"", Play.Screen);
 		Play.Wait(9);
 		Assert.False(session.Disasters.War.IsActive);
 		Assert.Equal(1, Player.RealPlayer.WarsVictored);
-		Assert.Equal(new[] { 1, 0, 1, 1, 1, 1 }, Diff(before, Reputations(session)));
+		Assert.Equal(new[] { 1, 0, 1, 1, 1, 1 }, Diff(before, Play.Reputations()));
 		Continue();
 
 		// a cataclysm: its dialog, then its report: gold crosses gone, then -1 to every faction
 		session.Disasters.Cataclysm.SafeZone = 0;
 		session.Factions.People.Reputation = 12;
-		before = Reputations(session);
+		before = Play.Reputations();
 		dice.Roll = 0;
 		Audience();
 		Assert.Contains("Title \"CATACLYSM\"", Play.Screen);
@@ -191,12 +179,12 @@ public class EventTests : IDisposable {
 		var people = session.Factions.People;
 		people.Reputation = 11;
 		people.PopularPassion = GameConst.TURNS_TO_POPULAR_PASSION;
-		before = Reputations(session);
+		before = Play.Reputations();
 		Audience();
 		Assert.Contains("Title \"Popular passion\"", Play.Screen);
 		Play.Tap("Yes");
 		Play.Wait(6);
-		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, Diff(before, Reputations(session)));
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, Diff(before, Play.Reputations()));
 		Assert.Equal(GameConst.TURNS_TO_POPULAR_PASSION - GameConst.POPULAR_PASSION_ROLLBACK, people.PopularPassion);
 		Assert.Equal(1, Player.RealPlayer.PopularPassionsAccepted);
 		Continue();
@@ -262,7 +250,7 @@ public class EventTests : IDisposable {
 		Assert.Contains("Campaign", Play.Screen);
 		Play.NoScriptErrors();
 	}
-
+	#endregion
 
 	#region rules
 
@@ -285,7 +273,7 @@ public class EventTests : IDisposable {
 		Assert.Equal(Disorder.Types.Plot, f.Riches.ActiveDisorder.Type);
 		Assert.Equal(GameConst.DISORDER_TURNS, f.Riches.ActiveDisorder.TurnsLeft);
 		Assert.Equal(1, Player.RealPlayer.TotalPlotsCount);
-		Assert.Equal(1, Achievement("Plots"));
+		Assert.Equal(1, Play.Achievement("Plots").Value);
 		Assert.Null(f.Police.ActiveDisorder);
 		Assert.Equal(1, Player.RealPlayer.PlotsRemoved);
 		Assert.Equal(Disorder.Types.Revolution, f.People.ActiveDisorder.Type);
@@ -322,11 +310,7 @@ public class EventTests : IDisposable {
 		Audience();
 		Assert.Contains("SecurityButton", Play.Screen);
 		Assert.False(session.Factions.Police.ActiveDisorder.DisorderHappend);
-		Play.Tap("Oligarchs");
-		Play.Wait(4);
-		Play.Tap("YesButton");
-		Play.Wait(5);
-		Continue();
+		Answer("Oligarchs");
 
 		dice.Roll = 0;
 		Audience(1);
@@ -359,7 +343,7 @@ public class EventTests : IDisposable {
 		Play.Wait(9);
 		Assert.False(session.Disasters.War.IsActive);
 		Assert.Equal(1, Player.RealPlayer.WarsDefeated);
-		Assert.Equal(new[] { 3, 0, 3, 3, 3, 3 }, Reputations(session));
+		Assert.Equal(new[] { 3, 0, 3, 3, 3, 3 }, Play.Reputations());
 		Assert.Equal(1, f.Police.Warnings);
 		Assert.Equal(0, f.Military.Warnings);
 		Assert.Equal(5, Player.RealPlayer.WarningsCount);
@@ -386,15 +370,15 @@ public class EventTests : IDisposable {
 		Assert.True(session.Disasters.Cataclysm.IsActive);
 		Gameplay.Instance.StartNextTurn();
 		Assert.False(session.Disasters.Cataclysm.IsActive);
-		Assert.Equal(1, Achievement("Armageddon"));
+		Assert.Equal(1, Play.Achievement("Armageddon").Value);
 
 		var mafia = session.Factions.Mafia;
 		mafia.PopularPassion = GameConst.TURNS_TO_POPULAR_PASSION;
-		var before = Reputations(session);
+		var before = Play.Reputations();
 		Audience();
 		Play.Tap("No");
 		Play.Wait(6);
-		Assert.Equal(new[] { -1, -1, -1, -1, -1, -1 }, Diff(before, Reputations(session)));
+		Assert.Equal(new[] { -1, -1, -1, -1, -1, -1 }, Diff(before, Play.Reputations()));
 		Assert.Equal(1, Player.RealPlayer.PopularPassionsDeclined);
 		Assert.Equal(1, Player.RealPlayer.PopularPassions);
 		Play.NoScriptErrors();
@@ -420,7 +404,7 @@ public class EventTests : IDisposable {
 		Play.Wait(5);
 		Assert.Contains("Title \"The end of an era\"", Play.Screen);
 		Assert.Equal(1, Player.RealPlayer.Revolutions);
-		Assert.Equal(1, Achievement("Anarchy"));
+		Assert.Equal(1, Play.Achievement("Anarchy").Value);
 		Play.NoScriptErrors();
 	}
 
@@ -458,6 +442,4 @@ public class EventTests : IDisposable {
 			d[i] = after[i] - before[i];
 		return d;
 	}
-
-	#endregion
 }

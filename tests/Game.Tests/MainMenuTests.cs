@@ -59,14 +59,7 @@ public class MainMenuTests {
 		Assert.NotNull(Page<MMGeneralPage>());
 		Assert.Null(Page<MMAchievementsPage>());
 
-		Open("StatisticButton");
-		Assert.NotNull(Page<MMStatisticPage>());
-		HostGame.Back();
-		Play.Wait(0.5f);
-		Assert.NotNull(Page<MMGeneralPage>());
-		Assert.Null(Page<MMStatisticPage>());
-
-		// a back pressed while the page still slides in is not taken
+		// a back pressed while the page still slides in is not taken; then back returns to General
 		TouchScript.TouchManager.Tap(HostGame.Find("OptionsButton"));
 		Play.Wait(0.1f);
 		HostGame.Back();
@@ -132,25 +125,10 @@ public class MainMenuTests {
 		Play.NoScriptErrors();
 	}
 
-	// A store that answers a restore with the No Ads product owned (only a test answers paid).
-	class OwnedNoAdsStore : uxIapManager {
-		protected override void CreateNativeInstance() { }
-		protected override void DestroyNativeInstance() { }
-		protected override void StartSdkImpl() { }
-		protected override bool CanMakePaymentImpl { get { return true; } }
-		protected override void AddVerifierImpl(uxIapVerifier verifier) { }
-		protected override void PurchaseProductImpl(uxIapProduct product, IapEventHandler callback) { }
-		protected override void RequestProductsDataImpl(uxIapProduct[] products, string[] productIds, bool reset, IapEventHandler callback) { }
-		protected override void RestorePurchasesImpl(IapEventHandler callback) {
-			callback(this, new IapEventArgs(IapResultCodes.Ok) { Products = new[] { uxAssembly.Instance.IAP_NoAds } });
-		}
-	}
-
 	[Fact]
 	public void OptionsRestoreOfOwnedNoAdsRecordsIt() {
 		Play.Start();
-		UnityEngine.Object.DestroyImmediate(uxIapManager.Instance.gameObject);
-		new GameObject("uxIapManager").AddComponent<OwnedNoAdsStore>().StartSdk();
+		TestStore.Install(IapResultCodes.Ok);
 		Open("OptionsButton");
 		Open("RestoreButton");
 		Assert.True(Player.RealPlayer.IsNoAdsPurchased);
@@ -176,16 +154,17 @@ public class MainMenuTests {
 		Assert.False(FB.IsLoggedIn);
 		Assert.Contains("\"" + LangLibrary.GetText("Settings.Login") + "\"", Play.Screen);
 
-		// hints back on, the consul given by the consul hint given back, and a new game starts with the advisor
+		// hints back on, the consul given by the consul hint given back, and a new game starts with the advisor's welcome
 		Player.RealPlayer.SkipTutorial();
 		int consul = Player.RealPlayer.Consul;
 		Play.Tap("ResetHintsButton");
-		Play.Wait(3);
+		Play.Wait(1);
 		Assert.True(Player.RealPlayer.IsMainTutorial);
 		Assert.True(Player.RealPlayer.IsConsulTutorial);
 		Assert.Equal(consul + 1, Player.RealPlayer.Consul);
 		Assert.NotNull(Gameplay.Instance);
 		Assert.Contains("Tutor", Play.Screen);
+		Assert.Equal(LangLibrary.GetText("Tutorial.Welcome"), Play.Text("Tutor/Cloud/Text"));
 		Play.NoScriptErrors();
 	}
 
@@ -200,7 +179,7 @@ public class MainMenuTests {
 		player.Revolutions = 7;
 		player.WarsVictored = 8;
 		player.Cataclysms = 9;
-		((Achievement)uxGameCenter.Instance.Achievements.Find(uxAssembly.Instance.GetAchievementId("Monarch"))).Value = 30;
+		Play.Achievement("Monarch").Value = 30;
 		HostGame.Pause(true);
 
 		Play.Start(data);
@@ -220,14 +199,13 @@ public class MainMenuTests {
 	[Fact]
 	public void AchievementsShowEachGainedOrLockedAsSaved() {
 		string data = Play.Start();
-		Func<string, Achievement> find = name => (Achievement)uxGameCenter.Instance.Achievements.Find(uxAssembly.Instance.GetAchievementId(name));
-		find("Monarch").Value = 30;
-		find("Thinker").Value = 100;
+		Play.Achievement("Monarch").Value = 30;
+		Play.Achievement("Thinker").Value = 100;
 		HostGame.Pause(true);
 
 		Play.Start(data);
-		Assert.Equal(0.2f, find("Thinker").Progress, 3);
-		Assert.True(find("Monarch").Completed);
+		Assert.Equal(0.2f, Play.Achievement("Thinker").Progress, 3);
+		Assert.True(Play.Achievement("Monarch").Completed);
 		Open("AchievementsButton");
 		string screen = Play.Screen;
 		var achievements = uxGameCenter.Instance.Achievements;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Alpha;
-using uxLib.GameCenter;
 using Xunit;
 
 // Jobs 16 (quests), 17 (achievement unlocked) and 18 (tutorial), and the rules they rest on.
@@ -8,35 +7,12 @@ public class ProgressTests {
 	static Player P => Player.RealPlayer;
 	static QuestManager Quests => QuestManager.Instance;
 
-	static void StartPlaying(string data = null) {
-		Play.Start(data);
-		P.SkipTutorial();
-		Play.Tap("Campaign");
-		Play.Wait(3);
-	}
-
-	// One audience: the central button, a faction, an answer, the report's Next.
-	static void Answer(string faction, string answer) {
-		Play.Tap("CentralButton");
-		Play.Wait(2);
-		Play.Tap(faction);
-		Play.Wait(6);
-		Play.Tap(answer);
-		Play.Wait(8);
-		Play.Tap("ContinueButton");
-		Play.Wait(3);
-	}
-
 	// The app goes to the background (the player and the game are saved) and starts again.
 	// A new start of the host after the player has left the game for the main menu.
 	static void Restart(string data) {
 		GameSession.Current.State = GameSession.States.MainMenu;
 		HostGame.Pause(true);
 		Play.Start(data);
-	}
-
-	static Achievement Find(string name) {
-		return (Achievement)uxGameCenter.Instance.Achievements.Find(uxAssembly.Instance.GetAchievementId(name));
 	}
 
 	// The advisor's texts as they come while the game runs; those shown with the pointing hand go to hands too.
@@ -70,7 +46,7 @@ public class ProgressTests {
 
 	[Fact]
 	public void QuestButtonShowsTheQuestPaysItsRewardAndANewOneComesAfterItsTimer() {
-		StartPlaying();
+		Play.NewGame();
 		Play.Tap("QuestButton");
 		string screen = Play.Screen;
 		Assert.Contains("Description \"Earn 50 gold crosses\"", screen);
@@ -82,12 +58,12 @@ public class ProgressTests {
 		Quests.LoadQuest(18, true);
 		P.YesAnswers += 49;
 		int coins = P.StarCoins;
-		Answer("People", "YesButton");
+		Play.Turn("People", "YesButton");
 		screen = Play.Screen;
 		Assert.Contains("Title \"Quest completed!\"", screen);
 		Assert.Contains("Description \"Say \"yes\" 50 times\"", screen);
 		Assert.Equal(coins + 20, P.StarCoins);
-		Answer("Police", "YesButton");
+		Play.Turn("Police", "YesButton");
 		Assert.Equal(coins + 20, P.StarCoins);
 		Play.Tap("QuestButton");
 		Assert.Contains("Time \"Next quest in: 23:", Play.Screen);
@@ -106,7 +82,7 @@ public class ProgressTests {
 	[Fact]
 	public void ReachingAnAchievementsCountShowsItsDialogAndTheCountIsKept() {
 		string data = Play.NewDataFolder();
-		StartPlaying(data);
+		Play.NewGame(data);
 		AchievementProgress.IncreaseBy("Thinker", 499);
 		Assert.DoesNotContain("AchievementView", Play.Screen);
 		Play.Tap("CentralButton");
@@ -126,7 +102,7 @@ public class ProgressTests {
 		Play.Wait(3);
 
 		Restart(data);
-		Assert.Equal(500, Find("Thinker").Value);
+		Assert.Equal(500, Play.Achievement("Thinker").Value);
 		Play.Tap("AchievementsButton");
 		Play.Wait(1);
 		Assert.Contains("Thinker\n        Icon <Thinker>", Play.Screen);
@@ -134,7 +110,7 @@ public class ProgressTests {
 	}
 
 	[Fact]
-	public void ANewPlayersFirstGameWalksThroughTheAdvisorsStepsOnceAndResetHintsBringsThemBack() {
+	public void ANewPlayersFirstGameWalksThroughTheAdvisorsStepsOnce() {
 		string data = Play.NewDataFolder();
 		Play.Start(data);
 		var advisor = new Advisor();
@@ -160,18 +136,12 @@ public class ProgressTests {
 		Restart(data);
 		advisor.Tap("Campaign", 16);
 		Assert.Equal(said, advisor.Said.Count);
-
-		Restart(data);
-		Play.Tap("OptionsButton");
-		Play.Wait(2);
-		advisor.Tap("ResetHintsButton", 5);
-		Assert.Equal(Texts("Welcome")[0], advisor.Said[said]);
 		Play.NoScriptErrors();
 	}
 
 	[Fact]
 	public void QuestsCompleteOnTheirConditionsAndPayOnce() {
-		StartPlaying();
+		Play.NewGame();
 		var factions = GameSession.Current.Factions;
 		int coins = P.StarCoins;
 
@@ -196,7 +166,7 @@ public class ProgressTests {
 		Quests.CheckQuest();
 		Play.Wait(0.1f);
 		Assert.Equal(coins + 40, P.StarCoins);
-		Assert.Equal(2, Find("Performer").Value);
+		Assert.Equal(2, Play.Achievement("Performer").Value);
 		Play.NoScriptErrors();
 	}
 
@@ -228,9 +198,9 @@ public class ProgressTests {
 		P.SkipTutorial();
 		AchievementProgress.IncreaseBy("SayNo", 14);
 		AchievementProgress.IncreaseBy("Thinker", 3);
-		Assert.False(Find("SayNo").IsGained);
+		Assert.False(Play.Achievement("SayNo").IsGained);
 		AchievementProgress.IncreaseBy("SayNo", 1);
-		Assert.True(Find("SayNo").IsGained);
+		Assert.True(Play.Achievement("SayNo").IsGained);
 		Play.Wait(2);
 		Assert.Contains("Caption \"Mr. No\"", Play.Screen);
 		Play.Tap("CloseButton");
@@ -242,8 +212,8 @@ public class ProgressTests {
 
 		Play.Tap("Campaign");
 		Play.Wait(3);
-		Assert.Equal(0, Find("SayNo").Value);
-		Assert.Equal(3, Find("Thinker").Value);
+		Assert.Equal(0, Play.Achievement("SayNo").Value);
+		Assert.Equal(3, Play.Achievement("Thinker").Value);
 		Play.NoScriptErrors();
 	}
 

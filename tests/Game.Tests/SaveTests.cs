@@ -10,10 +10,6 @@ public class SaveTests {
 		Play.Wait(1);
 	}
 
-	static string QuestionText() {
-		return HostGame.Find("Question/Text").GetComponent<Alpha.TextLabel.TextLabel>().Text;
-	}
-
 	// Job 19: pause saves the player and the game; a new start (after the process was ended in the background, or after quit)
 	// reads them back and brings the game back on the screen it stood on.
 	[Fact]
@@ -32,7 +28,7 @@ public class SaveTests {
 		Play.Wait(2);
 		Play.Tap("Police");
 		Play.Wait(4);
-		string question = QuestionText();
+		string question = Play.Text("Question/Text");
 
 		HostGame.Pause(true);
 		Assert.True(player.InGameTicks > 0);
@@ -44,7 +40,7 @@ public class SaveTests {
 		Assert.True(Gameplay.Instance != null);
 		Assert.Equal(GameSession.States.Audience, session.State);
 		Assert.Equal(new[] { 3, 777000 }, new[] { session.Turns, session.Money });
-		Assert.Equal(question, QuestionText());
+		Assert.Equal(question, Play.Text("Question/Text"));
 		Assert.Equal(3, Player.RealPlayer.TotalTurns);
 		Assert.True(SoundManager.Instance.MuteMusic);
 		Assert.Equal(quest, QuestManager.Instance.CurrentQuest.Id);
@@ -85,16 +81,11 @@ public class SaveTests {
 		Play.NoScriptErrors();
 	}
 
-	// Job 20 on the main menu: back closes the open dialog (only it), and a page goes back to General.
+	// Job 20 on the main menu: back closes the open dialog (only it), and then the page goes back to General
+	// (a page alone: MainMenuTests).
 	[Fact]
 	public void BackOnTheMainMenu() {
 		Play.Start();
-		Play.Tap("OptionsButton");
-		Play.Wait(1);
-		Back();
-		Assert.Contains(" Campaign", Play.Screen);
-		Assert.DoesNotContain(" RestoreButton", Play.Screen);
-
 		Play.Tap("RateButton");
 		Play.Wait(1);
 		Assert.Contains(" RateItPopup", Play.Screen);
@@ -122,27 +113,28 @@ public class SaveTests {
 	// yes ends the game.
 	[Fact]
 	public void BackInPlay() {
-		Play.Start();
-		Player.RealPlayer.SkipTutorial();
-		Play.Tap("Campaign");
-		Play.Wait(3);
+		Play.NewGame();
 		Back();
 		Assert.Contains(" ExitGameDialog", Play.Screen);
 		Back();
 		Assert.DoesNotContain(" ExitGameDialog", Play.Screen);
 
-		// no consuls, no star coins: the consul offer, then the black market over it; back closes both
+		// no consuls, a star coin too few: the consul offer, then the black market over it, nothing taken nor given;
+		// back closes both
+		Player.RealPlayer.Consul = 0;
+		Player.RealPlayer.StarCoins = GameConst.STARS_FOR_CONSUL - 1;
 		Play.Tap("CentralButton");
 		Play.Wait(2);
 		Play.Tap("Oligarchs");
 		Play.Wait(4);
-		Player.RealPlayer.Consul = 0;
-		Player.RealPlayer.StarCoins = 0;
 		Play.Tap("CentralButton");
 		Play.Wait(2);
 		Play.Tap("BuyButton");
 		Play.Wait(2);
 		Assert.Contains(" BlackMarketDialog", Play.Screen);
+		Assert.Equal(0, Player.RealPlayer.Consul);
+		Assert.Equal(GameConst.STARS_FOR_CONSUL - 1, Player.RealPlayer.StarCoins);
+		Assert.Null(HostGame.Find("YesHint"));
 		Back();
 		Assert.Contains(" PurchaseDialog", Play.Screen);
 		Back();
@@ -158,35 +150,24 @@ public class SaveTests {
 
 	class Catcher : MonoBehaviour, IBackCatcher {
 		public int Calls;
-		public bool Busy;
 		public System.Action OnBackButtonPressed {
-			get { return Busy ? null : (System.Action)(() => Calls++); }
+			get { return () => Calls++; }
 		}
 	}
 
-	// The last catcher added answers; a busy one (no answer) keeps the key; freed or destroyed, the one before answers.
+	// A catcher destroyed without being freed is passed over: the one before answers. (The last one answering,
+	// a busy one keeping the key and a freed one: BackOnTheMainMenu and BackInPlay, through the game's dialogs.)
 	[Fact]
-	public void TheLastBackCatcherAnswers() {
+	public void ADestroyedBackCatcherIsPassedOver() {
 		Play.Start();
 		BackButtonHelper helper = BackButtonHelper.Instance;
 		Catcher first = new GameObject("first").AddComponent<Catcher>();
-		Catcher second = new GameObject("second").AddComponent<Catcher>();
-		helper.Add(first);
-		helper.Add(second);
-		helper.InvokeNextCatcher();
-		Assert.Equal(new[] { 0, 1 }, new[] { first.Calls, second.Calls });
-		second.Busy = true;
-		helper.InvokeNextCatcher();
-		Assert.Equal(new[] { 0, 1 }, new[] { first.Calls, second.Calls });
-		helper.Free(second);
-		helper.InvokeNextCatcher();
-		Assert.Equal(1, first.Calls);
-
 		Catcher gone = new GameObject("gone").AddComponent<Catcher>();
+		helper.Add(first);
 		helper.Add(gone);
 		UnityEngine.Object.DestroyImmediate(gone.gameObject);
 		helper.InvokeNextCatcher();
-		Assert.Equal(2, first.Calls);
+		Assert.Equal(1, first.Calls);
 	}
 
 	// Everything the session holds comes back from its file.

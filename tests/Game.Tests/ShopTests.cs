@@ -5,48 +5,7 @@ using Xunit;
 
 // Jobs 14 (black market), 15 (brokers board) and 22 (ads), and the rules they rest on.
 public class ShopTests {
-	// A store of the test's own: it gives prices and answers purchases as the test says.
-	class TestStore : uxIapManager {
-		public IapResultCodes Answer;
-		public int Purchases;
-
-		public static TestStore Install(IapResultCodes answer) {
-			UnityEngine.Object.DestroyImmediate(Instance.gameObject);
-			var store = new UnityEngine.GameObject("uxIapManager").AddComponent<TestStore>();
-			store.Answer = answer;
-			store.StartSdk();
-			return store;
-		}
-
-		protected override void CreateNativeInstance() { }
-		protected override void DestroyNativeInstance() { }
-		protected override void StartSdkImpl() { }
-		protected override bool CanMakePaymentImpl => true;
-		protected override void AddVerifierImpl(uxIapVerifier verifier) { }
-		protected override void RestorePurchasesImpl(IapEventHandler callback) { }
-
-		protected override void RequestProductsDataImpl(uxIapProduct[] products, string[] ids, bool reset, IapEventHandler callback) {
-			foreach (var product in products) {
-				product.FormattedPrice = "$0.99";
-				product.State = uxIapProductState.Updated;
-			}
-			callback(this, new IapEventArgs(IapResultCodes.Ok) { Products = products });
-		}
-
-		protected override void PurchaseProductImpl(uxIapProduct product, IapEventHandler callback) {
-			Purchases++;
-			callback(this, new IapEventArgs(Answer) { Products = new[] { product } });
-		}
-	}
-
 	static Player P => Player.RealPlayer;
-
-	static void StartPlaying() {
-		Play.Start();
-		P.SkipTutorial();
-		Play.Tap("Campaign");
-		Play.Wait(3);
-	}
 
 	// The central button: Audience, then Brokers board.
 	static void OpenBrokersBoard() {
@@ -73,13 +32,9 @@ public class ShopTests {
 		return HostGame.Find(name).GetComponent<KButton>();
 	}
 
-	static string Text(string name) {
-		return HostGame.Find(name).GetComponent<Alpha.TextLabel.TextLabel>().Text;
-	}
-
 	[Fact]
 	public void BlackMarketOpensWhenStarCoinsAreShortAndTheStoreAnswersUnpaid() {
-		StartPlaying();
+		Play.NewGame();
 		OpenBlackMarket();
 		string screen = Play.Screen;
 		foreach (var offer in new[] { "Coins Bundle 1", "Coins Bundle 2", "Coins Bundle 3", "Coins Bundle 4", "No Ads" }) {
@@ -88,13 +43,13 @@ public class ShopTests {
 		Assert.DoesNotContain("Rewarded Video", screen);   // no video is loaded: none is offered
 
 		Play.Wait(6);
-		Assert.Equal("N/A", Text("Coins Bundle 1/AcceptButton/Label"));
+		Assert.Equal("N/A", Play.Text("Coins Bundle 1/AcceptButton/Label"));
 		Assert.Equal(KButton.States.Normal, Button("Coins Bundle 1/AcceptButton").State);
 		Play.Tap("Coins Bundle 1/AcceptButton");   // no price from the store: it is asked again
 		Assert.Equal(KButton.States.Disabled, Button("Coins Bundle 1/AcceptButton").State);
 		Play.Wait(6);
 		Assert.Equal(KButton.States.Normal, Button("Coins Bundle 1/AcceptButton").State);
-		Assert.Equal("N/A", Text("Coins Bundle 1/AcceptButton/Label"));
+		Assert.Equal("N/A", Play.Text("Coins Bundle 1/AcceptButton/Label"));
 		Assert.Equal(0, P.StarCoins);
 
 		Play.Tap("Header/CloseButton");
@@ -111,20 +66,20 @@ public class ShopTests {
 		Play.Wait(6);
 		Play.Tap("NoAdsDialog/Panel/BuyButton");
 		Play.Wait(6);
-		Assert.Equal(LangLibrary.GetText("IAP.TransactionCanceled"), Text("NoAdsDialog/Panel/Text"));
+		Assert.Equal(LangLibrary.GetText("IAP.TransactionCanceled"), Play.Text("NoAdsDialog/Panel/Text"));
 		Assert.False(P.IsNoAdsPurchased);
 		Play.NoScriptErrors();
 	}
 
 	[Fact]
 	public void AStorePurchaseGivesItsRewardOnceOnlyWhenPaid() {
-		StartPlaying();
+		Play.NewGame();
 		var store = TestStore.Install(IapResultCodes.Cancelled);
 		OpenBlackMarket();
 
 		Play.Tap("Coins Bundle 2/AcceptButton");
 		Play.Wait(2);
-		Assert.Equal(LangLibrary.GetText("IAP.TransactionCanceled"), Text("splash/Text"));
+		Assert.Equal(LangLibrary.GetText("IAP.TransactionCanceled"), Play.Text("splash/Text"));
 		Assert.Equal(0, P.StarCoins);
 		Play.Tap("OkButton");
 		Play.Wait(2);
@@ -140,7 +95,7 @@ public class ShopTests {
 		Play.Wait(3);
 		Assert.Equal(300 + 700 + 200, P.StarCoins);
 		Assert.Equal(0f, GameSession.Current.GetCoinsBundleSaleTime());
-		Assert.Contains(LangLibrary.GetText("Market.Popular"), Text("Coins Bundle 3/Description"));
+		Assert.Contains(LangLibrary.GetText("Market.Popular"), Play.Text("Coins Bundle 3/Description"));
 
 		// No Ads: ads off, its money bonus, and the biggest bundle in its place
 		long money = GameSession.Current.Money;
@@ -158,7 +113,7 @@ public class ShopTests {
 
 	[Fact]
 	public void CoinsBundleSaleLastsItsTimeThenTheUsualBundleReturns() {
-		StartPlaying();
+		Play.NewGame();
 		P.CoinsBundleOfferTimeStamp = P.SafeUtcNow.ToLocalTime().AddSeconds(GameConst.COINS_BUNDLE_SALE_TIME + 60);
 		Assert.Equal(0f, GameSession.Current.GetCoinsBundleSaleTime());   // further than a sale lasts: none
 		P.CoinsBundleOfferTimeStamp = P.SafeUtcNow.ToLocalTime().AddSeconds(-60);
@@ -167,17 +122,17 @@ public class ShopTests {
 		Assert.InRange(GameSession.Current.GetCoinsBundleSaleTime(), 1f, 3f);
 
 		OpenBlackMarket();
-		Assert.StartsWith(LangLibrary.GetText("Market.TimeLeft") + ": 0:00:0", Text("Coins Bundle 3/Description"));
+		Assert.StartsWith(LangLibrary.GetText("Market.TimeLeft") + ": 0:00:0", Play.Text("Coins Bundle 3/Description"));
 		P.CoinsBundleOfferTimeStamp = P.SafeUtcNow.ToLocalTime();   // as the seconds go by
 		Play.Wait(4);
-		Assert.Contains(LangLibrary.GetText("Market.Popular"), Text("Coins Bundle 3/Description"));
+		Assert.Contains(LangLibrary.GetText("Market.Popular"), Play.Text("Coins Bundle 3/Description"));
 		Assert.Null(HostGame.Find("Coins Bundle 3/OldPrice"));
 		Play.NoScriptErrors();
 	}
 
 	[Fact]
-	public void MoneyConsulsAndSecurityAreBoughtWithStarCoins() {
-		StartPlaying();
+	public void MoneyIsBoughtWithStarCoins() {
+		Play.NewGame();
 		P.StarCoins = 1000;
 
 		// money: an upgrade dearer than the treasury offers to print it
@@ -187,56 +142,28 @@ public class ShopTests {
 		Play.Wait(2);
 		Play.Tap("Panel/UpgradeButton");
 		Play.Wait(2);
-		Assert.Equal("2.000.000", Text("Item/Count"));
+		Assert.Equal("2.000.000", Play.Text("Item/Count"));
 		Play.Tap("BuyButton");
 		Play.Wait(2);
 		Assert.Equal(2500000, GameSession.Current.Money);
 		Assert.Equal(800, P.StarCoins);
 		Assert.Equal(0, P.BrokerLevel);   // bought the money, not yet the upgrade
-		Play.Tap("BrokersBoardDialog/CloseButton");
-		Play.Wait(2);
-
-		// consuls: none left during a question
-		Play.Tap("CentralButton");
-		Play.Wait(3);
-		Play.Tap("Oligarchs");
-		Play.Wait(6);
-		P.Consul = 0;
-		Play.Tap("CentralButton");
-		Play.Wait(2);
-		Play.Tap("BuyButton");
-		Play.Wait(2);
-		Assert.Equal(GameConst.CONSULS_IN_PACK, P.Consul);
-		Assert.Equal(700, P.StarCoins);
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType<UseConsulDialog>());
-
-		// security, offered when an attempt comes
-		Play.Tap("Message/CloseButton");
-		Play.Wait(2);
-		Gameplay.Instance.ShowSecurityButton();
-		Play.Wait(1);
-		Play.Tap("SecurityButton");
-		Play.Wait(2);
-		Play.Tap("BuyButton");
-		Play.Wait(2);
-		Assert.True(GameSession.Current.SecurityBought);
-		Assert.Equal(600, P.StarCoins);
 		Play.NoScriptErrors();
 	}
 
 	[Fact]
 	public void BrokersBoardCollectsTapsAndUpgrades() {
-		StartPlaying();
+		Play.NewGame();
 		OpenBrokersBoard();
 		P.BrokerLastUse = P.SafeUtcNow.AddSeconds(-100);
 		Play.Wait(1.1f);
-		Assert.Equal("2.500", Text("CollectButton/Label"));
+		Assert.Equal("2.500", Play.Text("CollectButton/Label"));
 
 		long money = GameSession.Current.Money;
 		Play.Tap("CollectButton");
 		Play.Wait(3);
 		Assert.Equal(money + 2500, GameSession.Current.Money);
-		Assert.Equal("0", Text("CollectButton/Label"));
+		Assert.Equal("0", Play.Text("CollectButton/Label"));
 		Assert.Equal(0, P.BrokerIncome);
 
 		Play.Tap("Art");
@@ -250,18 +177,18 @@ public class ShopTests {
 		Play.Wait(3);
 		Assert.Equal(500000, GameSession.Current.Money);
 		Assert.Equal(1, P.BrokerLevel);
-		Assert.Equal("2", Text("LevelBack/Level"));
+		Assert.Equal("2", Play.Text("LevelBack/Level"));
 		Play.NoScriptErrors();
 	}
 
 	[Fact]
 	public void BrokerIncomeStopsAtTheCapacityAndOutlivesTheUpgrade() {
-		StartPlaying();
+		Play.NewGame();
 		P.BrokerLastUse = P.SafeUtcNow.AddDays(-1);
 		Assert.True(BrokersBoard.IsFull);
 		OpenBrokersBoard();
 		Play.Wait(1.1f);
-		Assert.Equal("500.000", Text("CollectButton/Label"));
+		Assert.Equal("500.000", Play.Text("CollectButton/Label"));
 		Assert.NotNull(HostGame.Find("MaxBack"));
 
 		GameSession.Current.Money = 2000000;
@@ -284,7 +211,7 @@ public class ShopTests {
 
 	[Fact]
 	public void TappingTheArtNowAndThenDropsAGiftOfStarCoins() {
-		StartPlaying();
+		Play.NewGame();
 		OpenBrokersBoard();
 		// a gift comes once in 1500 to 2000 taps: the board has counted all but two of them
 		var board = UnityEngine.Object.FindObjectOfType<BrokersBoard>();
@@ -306,17 +233,9 @@ public class ShopTests {
 
 	[Fact]
 	public void StagedInterstitialsFindNoAdAndTheGameGoesOn() {
-		StartPlaying();
-		foreach (var faction in new[] { "Oligarchs", "Police", "People" }) {
-			Play.Tap("CentralButton");
-			Play.Wait(3);
-			Play.Tap(faction);
-			Play.Wait(6);
-			Play.Tap("NoButton");
-			Play.Wait(6);
-			Play.Tap("ContinueButton");
-			Play.Wait(3);
-		}
+		Play.NewGame();
+		foreach (var faction in new[] { "Oligarchs", "Police", "People" })
+			Play.Turn(faction, "NoButton");
 		Assert.Equal(3, GameSession.Current.Turns);
 		Assert.False(SoundManager.Instance.MuteMusic);
 		Assert.False(SoundManager.Instance.MuteSfx);

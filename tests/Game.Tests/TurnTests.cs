@@ -6,17 +6,6 @@ using Xunit;
 // A turn played as the host plays it: the audience, the question, the report and its fee, the consul, the statue;
 // then the rules they rest on. The figures on the screen are checked against the questions file (DataBase).
 public class TurnTests {
-	// A new start of the host is a new process: the game's event hub (a static) does not keep the listeners of
-	// the screens an earlier test left open (the engine stand-in's reset runs no OnDestroy).
-	// A new game, the tutorial already done (the tutorial is its own job).
-	static GameSession NewGame() {
-		Play.Start();
-		Player.RealPlayer.SkipTutorial();
-		Play.Tap("Campaign");
-		Play.Wait(3);
-		return GameSession.Current;
-	}
-
 	// The audience of a faction, up to its question (the splash passed); the question shown, found by its text.
 	static Question Ask(string faction) {
 		Play.Tap("CentralButton");
@@ -29,7 +18,7 @@ public class TurnTests {
 
 	static void Answer(string button) {
 		Play.Tap(button);
-		Play.Wait(7);
+		Play.Wait(5);
 	}
 
 	static void NextTurn() {
@@ -40,10 +29,6 @@ public class TurnTests {
 	// The reputation changes the report shows, in its order (Factions.ORDER).
 	static int[] ReportChanges() {
 		return Regex.Matches(Play.Screen, "Changes \"([-+]?\\d+)\"").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-	}
-
-	static int[] Reputations(GameSession session) {
-		return Enumerable.Range(0, 6).Select(i => session.Factions[i].Reputation).ToArray();
 	}
 
 	static string Money(int money) {
@@ -67,7 +52,7 @@ public class TurnTests {
 
 	[Fact]
 	public void AudienceSplashQuestionAndAnswer() {
-		var session = NewGame();
+		var session = Play.NewGame();
 		Play.Tap("CentralButton");
 		Play.Wait(2);
 		string screen = Play.Screen;
@@ -84,11 +69,11 @@ public class TurnTests {
 		Assert.Contains("Label \"" + LangLibrary.GetText(question.Positive.Text) + "\"", screen);
 		Assert.Contains("Label \"" + LangLibrary.GetText(question.Negative.Text) + "\"", screen);
 
-		int[] before = Reputations(session);
+		int[] before = Play.Reputations();
 		int money = session.Money, yes = Player.RealPlayer.YesAnswers, bribes = Player.RealPlayer.TotalBribes;
 		Answer("YesButton");
 		var answer = question.Positive;
-		Assert.Equal(before.Select((r, i) => r + answer.Reputation[i]), Reputations(session));
+		Assert.Equal(before.Select((r, i) => r + answer.Reputation[i]), Play.Reputations());
 		Assert.Equal(money - answer.Cost, session.Money);
 		Assert.Contains(Money(money - answer.Cost), Play.Screen);
 		Assert.Equal(yes + 1, Player.RealPlayer.YesAnswers);
@@ -100,7 +85,7 @@ public class TurnTests {
 
 	[Fact]
 	public void ReportShowsEachChangeGoldJailAndTheFeeThenTheNextTurn() {
-		var session = NewGame();
+		var session = Play.NewGame();
 		var police = session.Factions.Police;
 		var people = session.Factions.People;
 		police.Reputation = 10;
@@ -135,7 +120,7 @@ public class TurnTests {
 
 	[Fact]
 	public void ConsulShowsWhatEachAnswerPleasesOrIsBoughtWithStarCoins() {
-		NewGame();
+		Play.NewGame();
 		var player = Player.RealPlayer;
 		int consuls = player.Consul;
 		var question = Ask("Police");
@@ -174,11 +159,9 @@ public class TurnTests {
 
 	[Fact]
 	public void StatueGrowsWithTheTurns() {
-		var session = NewGame();
+		var session = Play.NewGame();
 		session.Turns = 4;
-		Ask("Police");
-		Answer("NoButton");
-		NextTurn();
+		Play.Turn("Police", "NoButton");
 		// turn 5: the statue's first level (its hook grows with the levels), first rank
 		Assert.Equal(5, session.Turns);
 		string screen = Play.Screen;
@@ -200,7 +183,7 @@ public class TurnTests {
 
 	[Fact]
 	public void ReputationsAreClampedAndAnOverflowBlowsTheFactionUp() {
-		var session = NewGame();
+		var session = Play.NewGame();
 		var police = session.Factions.Police;
 		var rights = session.Factions.RightDefenders;
 		police.Reputation = GameConst.REPUTATION_MAX_TWICE - 1;
@@ -219,54 +202,15 @@ public class TurnTests {
 	}
 
 	[Fact]
-	public void AJailedFactionIsFrozenAndCostsItsUpkeepUntilReleased() {
-		var session = NewGame();
-		var people = session.Factions.People;
-		people.SetJailed();
-		Assert.Equal(4, people.Jailed);
-		Assert.Equal(GameConst.JAILED_REPUTATION, people.Reputation);
-		people.Reputation = 9;
-		Assert.Equal(GameConst.JAILED_REPUTATION, people.Reputation);
-
-		string[] factions = { "Police", "Army", "Police", "Army" };
-		for (int turn = 0; turn < factions.Length; turn++) {
-			// the others kept clear of gold and red, whose fee and plots are other rules
-			for (int i = 0; i < 6; i++)
-				if (i != people.Id)
-					session.Factions[i].Reputation = GameConst.STARTING_REPUTATION;
-			Play.Tap("CentralButton");
-			Play.Wait(2);
-			Assert.Contains(" People [Disabled]", Play.Screen);
-			Play.Tap("People");
-			Assert.DoesNotContain("Splash", Play.Screen);
-			Play.Tap(factions[turn]);
-			Play.Wait(4);
-			int money = session.Money;
-			Play.Tap("NoButton");
-			Play.Wait(7);
-			Assert.Equal(GameConst.DEFAULT_FEE - GameConst.JAIL_SPENDINGS, session.Fee);
-			NextTurn();
-			Assert.Equal(money + GameConst.DEFAULT_FEE - GameConst.JAIL_SPENDINGS, session.Money);
-			Assert.Equal(GameConst.JAILED_REPUTATION, people.Reputation);
-			Assert.Equal(3 - turn, people.Jailed);
-		}
-		// released, it seeks revenge
-		Assert.Equal(Disorder.Types.Attempt, people.ActiveDisorder.Type);
-		Play.NoScriptErrors();
-	}
-
-	[Fact]
 	public void AnsweredQuestionsAreRemovedUntilTheFactionsListIsSpent() {
-		var session = NewGame();
+		var session = Play.NewGame();
 		var police = DataBase.Instance.Questions.Where(q => q.FactionId == 0 && q.Type == Question.Types.Audience).Select(q => q.Id).ToList();
 		session.RemovedQuestions.AddRange(police.Skip(1));
 		var question = Ask("Police");
 		Assert.Equal(police[0], question.Id);
 		Answer("NoButton");
 		NextTurn();
-		Ask("Army");
-		Answer("NoButton");
-		NextTurn();
+		Play.Turn("Army", "NoButton");
 		// every police question asked: the list starts again
 		Assert.Contains(Ask("Police").Id, police);
 		Play.NoScriptErrors();
@@ -274,7 +218,7 @@ public class TurnTests {
 
 	[Fact]
 	public void MoneyIsNeverPaidTwice() {
-		var session = NewGame();
+		var session = Play.NewGame();
 		string data = UnityEngine.Application.persistentDataPath;
 		session.Factions.Police.Reputation = 9;
 		int gold = Player.RealPlayer.GetGoldCount(session.Factions.Police);
@@ -311,7 +255,7 @@ public class TurnTests {
 
 	[Fact]
 	public void AConsulIsSpentOnlyWhenUsed() {
-		NewGame();
+		Play.NewGame();
 		var player = Player.RealPlayer;
 		int consuls = player.Consul;
 		Ask("Police");
@@ -321,21 +265,6 @@ public class TurnTests {
 		Play.Tap("CloseButton");
 		Play.Wait(2);
 		Assert.Equal(consuls, player.Consul);
-		Assert.Null(HostGame.Find("YesHint"));
-		Answer("NoButton");
-		NextTurn();
-
-		// too few star coins: the black market, no consul given
-		player.Consul = 0;
-		player.StarCoins = GameConst.STARS_FOR_CONSUL - 1;
-		Ask("Army");
-		Play.Tap("CentralButton");
-		Play.Wait(1);
-		Play.Tap("BuyButton");
-		Play.Wait(2);
-		Assert.Contains("BlackMarketDialog", Play.Screen);
-		Assert.Equal(0, player.Consul);
-		Assert.Equal(GameConst.STARS_FOR_CONSUL - 1, player.StarCoins);
 		Assert.Null(HostGame.Find("YesHint"));
 		Play.NoScriptErrors();
 	}
