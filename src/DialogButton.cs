@@ -197,6 +197,7 @@ public class DialogButton : KSlicedButton
                 {
                     GameSession.Current.Money -= _cost;
                     GameSession.Current.MoneySpend += _cost;
+                    AchievementProgress.IncreaseBy("BudgetMaster", _cost);
                 }
                 else
                 {

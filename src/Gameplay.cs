@@ -303,6 +303,7 @@ public class Gameplay : KGUI, IBackCatcher
 		{
 			session.MoneySpend -= session.Fee;
 			player.TotalMoneySpend -= session.Fee;
+			AchievementProgress.IncreaseBy("BudgetMaster", -session.Fee);
 		}
 		else
 		{
@@ -312,6 +313,8 @@ public class Gameplay : KGUI, IBackCatcher
 
 		session.Turns++;
 		player.TotalTurns++;
+		AchievementProgress.IncreaseBy("Monarch", 1);
+		AchievementProgress.IncreaseBy("Peace", 1);
 
 		session.Factions.ForEach(CountDown);
 
@@ -399,6 +402,7 @@ public class Gameplay : KGUI, IBackCatcher
 		{
 			faction.ActiveDisorder = null;
 			player.PlotsRemoved++;
+			AchievementProgress.IncreaseBy("Castro", 1);
 		}
 		else if (disorder.DisorderHappend)
 		{

@@ -126,8 +126,6 @@ public static class Help {
 
   //Game countrols
   public static void EndGame (bool manual = false) {
-    GameSession.Current.MoneySpend -= GameSession.Current.Fee;
-    Player.RealPlayer.TotalMoneySpend -= GameSession.Current.Fee;
     Gameplay.Instance.HideGui();
     BackButtonHelper.Instance.Free(Gameplay.Instance);
     Gameplay.Instance.HideStatue();
@@ -170,6 +168,7 @@ public static class Help {
         SoundManager.Instance.PlaySfx(Audio.AcceptPassionSfx, true);
         OpenPassionResult(faction, true);
         Player.RealPlayer.PopularPassionsAccepted++;
+        AchievementProgress.IncreaseBy("TrueLeader", 1);
       } else {
         SoundManager.Instance.PlaySfx(Audio.DeclinePassionSfx, true);
         OpenPassionResult(faction, false);

@@ -248,6 +248,12 @@ public class QuestControl : MonoBehaviour
             Animations.MMBubble(_button, 0f);
         else
             _button.Scale = Vector3.one;
+
+        if (Player.RealPlayer.IsQuestTutorial)
+        {
+            Player.RealPlayer.IsQuestTutorial = false;
+            TutorialControl.Instance.AddStep(LangLibrary.GetText("Tutorial.Quests"), LangLibrary.GetTutorial(Audio.TutorialQuests));
+        }
     }
 
     public void FadeInButton()

@@ -221,7 +221,13 @@ public class QuestionControl : KGUI, IGameState
 		GameSession session = GameSession.Current;
 
 		if (positive)
+		{
 			player.YesAnswers++;
+			if (_faction == session.Factions.People)
+				AchievementProgress.IncreaseBy("ForThePeople", 1);
+			else if (_faction == session.Factions.RightDefenders)
+				AchievementProgress.IncreaseBy("ForTheFreedom", 1);
+		}
 		else
 			player.NoAnswers++;
 

@@ -143,9 +143,10 @@ public class ReportControl : KGUI, IGameState
                     if (f.Reputation < 10)
                         value -= 10 - f.Reputation;
                     Alpha.Player.RealPlayer.SetGoldCount(f, Alpha.Player.RealPlayer.GetGoldCount(f) + value);
+                    AchievementProgress.IncreaseBy("Conqueror", value);
                 }
 
-                if (f.Reputation > 3
+                if (f.Reputation > 3 && f.Jailed <= 0
                     && f.Reputation + answer.Value.Reputation[i] <= 3)
                 {
                     f.Warnings++;

@@ -174,12 +174,12 @@ public class TutorialControl : KGUI, IBackCatcher
 		SoundManager.Instance.StopVoice();
         if (Steps.Count == 0)
         {
+            Destroy();
             if (_callBack != null)
             {
                 _callBack();
                 _callBack = null;
             }
-            Destroy();
         }
         else
         {

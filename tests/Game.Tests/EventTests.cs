@@ -82,6 +82,8 @@ public class EventTests : IDisposable {
 		Assert.Equal(4, police.Jailed);
 		Assert.Null(police.ActiveDisorder);
 		Assert.Contains("<ReportJail>", Play.Screen);
+		Assert.Equal(0, police.Warnings);                          // jailed, its reputation stays: no warning
+		Assert.Null(session.LastAudienceFaction);
 		Continue();
 		Assert.Equal(3, police.Jailed);
 		Assert.Equal(1, Player.RealPlayer.TotalJails);
@@ -96,9 +98,13 @@ public class EventTests : IDisposable {
 		Assert.Equal(0, police.Jailed);
 		Assert.Equal(Disorder.Types.Attempt, police.ActiveDisorder.Type);
 
-		// the attempt waits: the security button, bought with star coins
+		// the attempt waits: the advisor tells of the security button at the price it charges in star coins
+		Player.RealPlayer.AttemptTutorial = Player.RealPlayer.BuySecurityTutorial = true;
 		Audience();
 		Assert.Contains("<AttemptIcon>", Play.Screen);
+		Play.Wait(1);
+		Assert.Contains("Text \"Hire bodyguards for " + GameConst.STARS_FOR_SECURITY + " star coins", Play.Screen);
+		Play.Wait(4);
 		Play.Tap("SecurityButton");
 		Play.Wait(1);
 		Play.Tap("BuyButton");
@@ -210,11 +216,11 @@ public class EventTests : IDisposable {
 		Play.Tap("OkButton");
 		Play.Wait(5);
 
-		// the result: the rule's turns and money spent (the last turn's fee), its marks; the leaderboard score
+		// the result: the rule's turns and money spent (none paid: the last turn's fee is not), its marks; the leaderboard score
 		string screen = Play.Screen;
 		Assert.Contains("Title \"The end of an era\"", screen);
 		Assert.Contains("Turns \"12\"", screen);
-		Assert.Contains("Money \"100.000\"", screen);
+		Assert.Contains("Money \"0\"", screen);
 		Assert.Contains("Element0 \"Left no trace in history\"", screen);
 		Assert.Equal(1, Player.RealPlayer.Revolutions);
 		Assert.Equal(12, Player.RealPlayer.LongestRule);
@@ -235,12 +241,12 @@ public class EventTests : IDisposable {
 		Assert.Equal(0, GameSession.Current.Turns);
 		Assert.Contains("<AudienceButton>", Play.Screen);
 
-		// this rule ends at once by the exit dialog: nothing but its fee spent; then the main menu
+		// this rule ends at once by the exit dialog: nothing spent, its fee unpaid; then the main menu
 		HostGame.Back();
 		Play.Wait(1);
 		Play.Tap("Buttons/Yes");
 		Play.Wait(5);
-		Assert.Contains("Money \"100.000\"", Play.Screen);
+		Assert.Contains("Money \"0\"", Play.Screen);
 		Play.Tap("MenuButton");
 		Play.Wait(2);
 		Play.Tap("CloseButton");
@@ -424,10 +430,10 @@ public class EventTests : IDisposable {
 		Play.Wait(1);
 		Play.Tap("Buttons/Yes");
 		Play.Wait(5);
-		Assert.Equal(200000, session.MoneySpend);
-		Assert.Equal(200000, Player.RealPlayer.TotalMoneySpend);
+		Assert.Equal(100000, session.MoneySpend);                 // the fee of the turn in progress was never paid
+		Assert.Equal(100000, Player.RealPlayer.TotalMoneySpend);
 		string screen = Play.Screen;
-		Assert.Contains("Money \"200.000\"", screen);
+		Assert.Contains("Money \"100.000\"", screen);
 		Assert.Contains("Turns \"2\"", screen);
 		Assert.Contains("Element2", screen);
 		Assert.DoesNotContain("Element3", screen);

@@ -110,6 +110,43 @@ public class ProgressTests {
 	}
 
 	[Fact]
+	public void EachAchievementCountsWhereItsFigureChanges() {
+		var session = Play.NewGame();
+		var factions = session.Factions;
+		factions.Police.ActiveDisorder = new Disorder(Disorder.Types.Plot) { TurnsLeft = 5 };   // defused at the turn's end
+		Play.Turn("People", "YesButton");
+
+		// a popular passion accepted: a cross more for every faction, gold for five at ten;
+		// then the turn that makes the thirtieth of the rule
+		for (int i = 0; i < 5; i++)
+			factions[i].Reputation = 10;
+		factions.People.PopularPassion = GameConst.TURNS_TO_POPULAR_PASSION;
+		Play.Tap("CentralButton");
+		Play.Wait(2);
+		Play.Tap("Yes");
+		Play.Wait(6);
+		Play.Tap("ContinueButton");
+		Play.Wait(2);
+		Play.Achievement("Monarch").Value = 29;
+		Play.Turn("Rights defenders", "YesButton");
+
+		Assert.Contains("Caption \"Monarch\"", Play.Screen);
+		Assert.Equal(30, Play.Achievement("Monarch").Value);
+		Assert.Equal(3, Play.Achievement("Peace").Value);
+		Assert.Equal(1, Play.Achievement("Castro").Value);
+		Assert.Equal(1, Play.Achievement("TrueLeader").Value);
+		Assert.Equal(1, Play.Achievement("ForThePeople").Value);
+		Assert.Equal(1, Play.Achievement("ForTheFreedom").Value);
+		int gold = 0;
+		for (int i = 0; i < 6; i++)
+			gold += P.GetGoldCount(factions[i]);
+		Assert.True(gold >= 5);
+		Assert.Equal(gold, Play.Achievement("Conqueror").Value);
+		Assert.Equal(session.MoneySpend, Play.Achievement("BudgetMaster").Value);
+		Play.NoScriptErrors();
+	}
+
+	[Fact]
 	public void ANewPlayersFirstGameWalksThroughTheAdvisorsStepsOnce() {
 		string data = Play.NewDataFolder();
 		Play.Start(data);
@@ -126,7 +163,7 @@ public class ProgressTests {
 		advisor.Tap("BuyButton", 8);
 		Assert.Contains("QuestButton", Play.Screen);
 		Assert.Equal(Texts("Welcome", "About", "Money", "Turns", "Factions", "Audience", "Question", "Report",
-			"SecondAudience", "Consul", "ConsulYay", "ThatIsAll"), advisor.Said);
+			"SecondAudience", "Consul", "ConsulYay", "ThatIsAll", "Quests"), advisor.Said);
 		Assert.Equal(Texts("Money", "Turns"), advisor.Hands);
 		advisor.Tap("YesButton", 8);
 		advisor.Tap("ContinueButton", 3);
