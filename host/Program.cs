@@ -14,7 +14,10 @@ class Program {
 			switch (parts[0]) {
 			case "screen": Console.Write(HostGame.Screen()); break;
 			case "tap": Console.WriteLine(HostGame.Tap(arg) ? "tapped " + arg : "no active object " + arg); break;
-			case "wait": HostGame.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "wait":
+				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) HostGame.Wait(seconds);
+				else Console.WriteLine("wait needs a number of seconds: " + arg);
+				break;
 			case "back": HostGame.Back(); break;
 			case "pause": HostGame.Pause(true); break;
 			case "resume": HostGame.Pause(false); break;

@@ -509,7 +509,14 @@ public static class Animations
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionEaseExponentialOut(new ActionPositionTo(Vector3.Lerp(target.Position, collapsePoint, 0.3f), 2f)),
-			new ActionEaseExponentialOut(new ActionPositionRandom(collapsePoint, 300f, 100f, 1f))
+			new ActionEaseExponentialOut(new ActionPositionRandom(collapsePoint, 300f, 100f, 1f)),
+			new ActionCallFunc(delegate(IActionTarget fu)
+			{
+				if (callBack != null)
+				{
+					callBack();
+				}
+			})
 		}));
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{

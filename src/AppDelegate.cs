@@ -157,16 +157,17 @@ public class AppDelegate : AppDelegateBase
 		LocalNotifications.Instance.ScheduleNotification("Notify.Quest", LangLibrary.GetText("Notify.Quest"), 1, player.NextQuestTime);
 
 		System.DateTime dt = player.SafeUtcNow;
+		System.DateTime today = dt.ToLocalTime();
 
-		if(dt.ToLocalTime().Hour >= 21)
+		if(today.Hour >= 21)
 		{
 			//Сегодня уже были, ставим оповещение на завтра в 21
-			LocalNotifications.Instance.ScheduleNotification("Notify.Daily", LangLibrary.GetText("Notify.Daily"), 1, new System.DateTime(dt.Year, dt.Month, dt.Day, 21, 0, 0).AddDays(1));
+			LocalNotifications.Instance.ScheduleNotification("Notify.Daily", LangLibrary.GetText("Notify.Daily"), 1, new System.DateTime(today.Year, today.Month, today.Day, 21, 0, 0).AddDays(1));
 
 		}
 		else
 		{
-			LocalNotifications.Instance.ScheduleNotification("Notify.Daily", LangLibrary.GetText("Notify.Daily"), 1, new System.DateTime(dt.Year, dt.Month, dt.Day, 21, 0, 0));
+			LocalNotifications.Instance.ScheduleNotification("Notify.Daily", LangLibrary.GetText("Notify.Daily"), 1, new System.DateTime(today.Year, today.Month, today.Day, 21, 0, 0));
 
 		}
 

@@ -305,7 +305,7 @@ public class BrokersBoard : KGUI, IGameState
     private int GetIncome()
     {
         var time = (int)(Alpha.Player.RealPlayer.SafeUtcNow - Alpha.Player.RealPlayer.BrokerLastUse).TotalSeconds;
-        var result = Alpha.Player.RealPlayer.BrokerIncome + time*_levelData.Income;
+        var result = Alpha.Player.RealPlayer.BrokerIncome + (long)time*_levelData.Income;
         if (result > _levelData.Capacity)
         {
             result = _levelData.Capacity;
@@ -316,7 +316,7 @@ public class BrokersBoard : KGUI, IGameState
             result = 0;
         }
 
-        return result;
+        return (int)result;
     }
 
     private void AddPack()

@@ -83,7 +83,7 @@ public class CarrouselMenu : KGUI
 			if (args.State == Gesture.GestureState.Ended && _dragging)
 			{
 				_dragging = false;
-				if (_moved)
+				if (_moved || _snapIndex < 0)
 					Sort();
 			}
 		};

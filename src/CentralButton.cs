@@ -390,7 +390,7 @@ public class CentralButton : KSpriteButton
         StopAllActions();
         State = States.Normal;
 
-        if (!StatueButton.gameObject.activeInHierarchy && _type == Types.BrokersBoard)
+        if (!StatueButton.gameObject.activeInHierarchy && _type == Types.BrokersBoard && GameSession.Current.Turns >= 5)
         {
             StatueButton.StopAllActions();
             StatueButton.gameObject.SetActive(true);

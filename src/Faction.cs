@@ -162,7 +162,7 @@ public class Faction : Target, ISerializable
 
     public void ResetQuestions()
     {
-        _questions.Clear();
+        _questions?.Clear();
     }
 
     #endregion

@@ -223,7 +223,7 @@ public class FactionButton : KIconButton
         if (_overlayIcon == null || !_overlayReady)
             return;
         _overlayIcon.StopAllActions();
-        _overlayIcon.transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+        _overlayIcon.transform.rotation = Quaternion.identity;
         Animations.Shake(_overlayIcon);
     }
 
@@ -292,7 +292,7 @@ public class FactionButton : KIconButton
                             if (isWar)
                             {
                                 x.Load("Atlases/Gameplay/Gameplay", "WarWeapon");
-                                x.Color = index > Faction.Reputation ? Color.white : Palette.AlmostBlack;
+                                x.Color = index >= Faction.Reputation ? Color.white : Palette.AlmostBlack;
                                 x.transform.localScale = new Vector3(0.8f,0.8f,0.8f);
                                 spacing = -6;
                             }

@@ -138,7 +138,8 @@ public class KButton : KGUI
 
     protected virtual void Awake()
     {
-        InactiveClickSfx = SoundManager.Instance.GetClip("Audio/SFX/ui_can_not_select");
+        if (InactiveClickSfx == null)
+            InactiveClickSfx = SoundManager.Instance.GetClip("Audio/SFX/ui_can_not_select");
     }
 
     public override void Load()

@@ -15,6 +15,7 @@ public class KCounterText : KText
         set
         {
             _actualValue = _currentValue = value;
+            _progress = 0f;
             Text = Formatter == null ? value + string.Empty : Formatter(value);
         }
     }

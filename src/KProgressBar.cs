@@ -97,6 +97,7 @@ public class KProgressBar : KGUI
 			yield return null;
 			prgrss += 0.1f;
 		}
+		Value = end;
 	}
 
 	public override Color Color

@@ -68,7 +68,7 @@ public class KSprite : KGUI
 	#region Methods
 	public void SetInnerScale(float x, float y)
 	{
-		_sprite.scale = new Vector3(x, y, 1);
+		Sprite.scale = new Vector3(x, y, 1);
 	}
 
 	public void ReloadSprite()

@@ -46,7 +46,7 @@ public abstract class PanelDialog : BaseAnimationDialog
         label.FontPath = Constants.BOOK_FONT_PATH;
         label.FontSize = fontSize;
         label.Color = Color.black;
-        label.MaxWidth = ContentWidth * 0.9f - 16;
+        label.MaxWidth = ContentWidth - 16;
         label.Text = text;
         label.Load();
         return label;

@@ -50,9 +50,9 @@ public class ReportControl : KGUI, IGameState
                         });
                 }
             }
-        });
 
-        StartCoroutine(DelayedUpdate(delay + 1, new Answer() { Reputation = new int[] { -1, -1, -1, -1, -1, -1 } }));
+            StartCoroutine(DelayedUpdate(delay + 1, new Answer() { Reputation = new int[] { -1, -1, -1, -1, -1, -1 } }));
+        });
     }
 
     public void LoadPassion(Faction passionFaction, Answer a, bool isPositive)
@@ -314,7 +314,7 @@ public class ReportControl : KGUI, IGameState
                 UnityEngine.Object.Destroy(military.gameObject);
 
                 bool isJailed = false;
-                if (GameSession.Current.Factions.Military.Jailed > -1)
+                if (GameSession.Current.Factions.Military.Jailed > 0)
                 {
                     GameSession.Current.Factions.Military.Jailed = 0;
                     isJailed = true;

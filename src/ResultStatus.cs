@@ -72,7 +72,7 @@ public class ResultStatus : KGUI
 		_statusIcon.transform.localPosition = new Vector3(0, 0, -1);
 
 		if (_icon == -1)
-			_icon = Help.Random.Next(ICONS.Length);
+			_icon = Help.Random.Next(ICONS.Length - 1);
 
 		_statusIcon.Build(new Vector3(STATUS_ICON_SIZE, STATUS_ICON_SIZE, 0), Palette.Red, "Atlases/Result/Result", ICONS[_icon]);
 

@@ -235,6 +235,7 @@ public class RevolutionDialog : Dialog
 
             delay -= delta;
         }
+        delay = _targets.Count * delta;
 
         Animations.VerticalFlipOut(_back, delay, closeSfx, () =>
         {

@@ -199,7 +199,6 @@ public class Statue : KGUI
 		_level = GameSession.Current.Turns/5 - 20*_rank;
 		if (_level >= 20)
 		{
-			_level = 0;
 			if (_rank >= 4)
 			{
 				Destroy(_staging.gameObject);
@@ -217,6 +216,7 @@ public class Statue : KGUI
 				_mask = null;
 				return;
 			}
+			_level = 0;
 			_rank ++;
 			for (int i = 1; i < _hook.Count - 1; i++)
 			{

@@ -172,6 +172,8 @@ public class TutorialControl : KGUI, IBackCatcher
 	private void SkipStep()
 	{
 		SoundManager.Instance.StopVoice();
+        if (TutorialHand.Instance != null)
+            Animations.DestroyHand(TutorialHand.Instance);
         if (Steps.Count == 0)
         {
             Destroy();
@@ -183,8 +185,6 @@ public class TutorialControl : KGUI, IBackCatcher
         }
         else
         {
-            if (TutorialHand.Instance != null)
-                Animations.DestroyHand(TutorialHand.Instance);
             Cloud.Destroy(() =>
             {
                 if (_callBack != null)

@@ -186,9 +186,9 @@ namespace Alpha
 		internal override void Update( float f )
 		{
 			if ( _leftFlection ) {
-				_target.Position = new Vector3( _startValue.x + _delta.x * Mathf.Pow( f, _flection ), _startValue.y + _delta.y * Mathf.Sqrt( f ), _startValue.z + _delta.z ); 
+				_target.Position = new Vector3( _startValue.x + _delta.x * Mathf.Pow( f, _flection ), _startValue.y + _delta.y * Mathf.Sqrt( f ), _startValue.z + _delta.z * f ); 
 			} else {
-				_target.Position = new Vector3( _startValue.x + _delta.x * Mathf.Sqrt( f ), _startValue.y + _delta.y * Mathf.Pow( f, _flection ), _startValue.z + _delta.z ); 
+				_target.Position = new Vector3( _startValue.x + _delta.x * Mathf.Sqrt( f ), _startValue.y + _delta.y * Mathf.Pow( f, _flection ), _startValue.z + _delta.z * f ); 
 			}
 		}
 	}
@@ -573,7 +573,7 @@ namespace Alpha
 				// if f = 1 then the while loop will return i = n, pLow = f, pHigh = 0
 				// so we face a division by zero... also... :(
 				i = _actions.Length - 1;
-				pLow = _duration - _actions[ i ].Duration / _duration;
+				pLow = ( _duration - _actions[ i ].Duration ) / _duration;
 				pHigh = 1;
             } else {
                 // If we got here. it's safe for us age back!
@@ -784,7 +784,7 @@ namespace Alpha
 			// calc horizontal pos...
 			float x = _delta.x * f;
 
-            _target.Position = _startValue + new Vector3( x, y2, _delta.z );
+            _target.Position = _startValue + new Vector3( x, y2, _delta.z * f );
 		}
 	}
 

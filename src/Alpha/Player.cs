@@ -152,7 +152,7 @@ namespace Alpha
 			{
 				dirty |= (_consul != value);
 				
-				if (dirty)
+				if (_consul != value)
 				{
 					Events.Instance.Raise(new ConsulChangedEvent(value));
 					_consul = value;
@@ -179,7 +179,7 @@ namespace Alpha
 			{
 				dirty |= (_starCoins != value);
 				
-				if (dirty)
+				if (_starCoins != value)
 				{
 					Events.Instance.Raise(new CoinsChangedEvent(value));
 					_starCoins = value;
@@ -747,11 +747,13 @@ namespace Alpha
 		{
 			if(!GetWasGold(faction))AchievementProgress.IncreaseBy("AllGold", 1);
 			DataRoot.SetBoolean(string.Format("Stats.{0}.WasGold", faction.KeyName), true, true);
+			dirty = true;
 		}
 		public void SetWasRed(Faction faction)
 		{
 			if(!GetWasRed(faction))AchievementProgress.IncreaseBy("Hitler", 1);
 			DataRoot.SetBoolean(string.Format("Stats.{0}.WasRed", faction.KeyName), true, true);
+			dirty = true;
 		}
 		#endregion
 		#region My Majesty promo

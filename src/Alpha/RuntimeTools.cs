@@ -68,8 +68,8 @@ namespace Alpha
             {
                 new Vector3(r.x,  r.y),
                 new Vector3(r.x,  r.y + r.height),
-                new Vector3(r.width,  r.y + r.height),
-                new Vector3(r.width,  r.y),
+                new Vector3(r.x + r.width,  r.y + r.height),
+                new Vector3(r.x + r.width,  r.y),
             },
             
                 colors = new Color[]

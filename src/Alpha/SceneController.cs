@@ -23,7 +23,8 @@ namespace Alpha
                         GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/tk2dCamera"));
 
                         _instance = go.GetComponent<SceneController>();
-                        _instance.Init();
+                        if (!_instance._inited)
+                            _instance.Init();
                     }
                 }
 
@@ -130,7 +131,7 @@ namespace Alpha
             }
 		}
         
-        void OnDestory()
+        void OnDestroy()
         {
             if (this == _instance)
                 _instance = null;

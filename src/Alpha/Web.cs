@@ -20,7 +20,10 @@ namespace Alpha
             get
             {
                 if (_instance == null)
+                {
                     _instance = new GameObject("Web").AddComponent<Web>();
+                    DontDestroyOnLoad(_instance.gameObject);
+                }
                 return _instance;
             }
         }
@@ -35,6 +38,7 @@ namespace Alpha
             WWW req = new WWW(url);
             yield return req;
             string str = req.text == string.Empty ? null : req.text;
+            req.Dispose();
             if (callBack != null)
                 callBack(str);
         }

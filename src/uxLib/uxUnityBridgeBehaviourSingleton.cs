@@ -41,7 +41,7 @@ namespace uxLib
 
         protected override void Awake()
         {
-            if (uxUnityBridgeBehaviourSingleton<T>._instance == null)
+            if (uxUnityBridgeBehaviourSingleton<T>._instance == null || uxUnityBridgeBehaviourSingleton<T>._instance == this)
             {
                 uxUnityBridgeBehaviourSingleton<T>._instance = this as T;
 

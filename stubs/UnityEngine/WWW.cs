@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW: a real HTTP GET, to loopback hosts only; any other host
 // fails at once, as on a machine without network. Runs in the background; a coroutine waits on isDone.
+// Dispose lets go of the answer's bytes.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -8,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -42,5 +43,9 @@ namespace UnityEngine
         public string error => _isDone ? _error : null;
         public string text => _isDone && _error == null ? Encoding.UTF8.GetString(_bytes) : "";
         public override bool keepWaiting => !_isDone;
+
+        public void Dispose() {
+            _bytes = new byte[0];
+        }
     }
 }

@@ -137,6 +137,7 @@ public class EventTests : IDisposable {
 		var cataclysm = session.Disasters.Cataclysm;
 		session.Turns = war.AvailableFromTurn;
 		war.SafeZone = 0;
+		session.Factions.Military.Jailed = 0;                      // out of jail last turn, no attempt: free
 
 		// the war comes: its dialog, then the report where the army takes up its weapons; it costs every turn
 		dice.Roll = 0;
@@ -327,6 +328,23 @@ public class EventTests : IDisposable {
 		Assert.Equal((int)RevolutionReason.AssassinationAttempt, WhyReason());
 		Assert.Equal(1, Player.RealPlayer.Revolutions);
 		Assert.Equal(0, Player.RealPlayer.AttempAvoided);
+		Play.NoScriptErrors();
+	}
+
+	// The reputation hint held down (the host's tap lets go at once): in a war the army's reputation is the dark ones
+	// of its ten weapons.
+	[Fact]
+	public void InAWarTheArmysWeaponsShowItsReputation() {
+		var session = NewGame(out _);
+		session.Disasters.War.IsActive = true;
+		session.Factions.Military.Reputation = 4;
+		Play.Tap("CentralButton");
+		Play.Wait(2);
+		HostGame.Find("Army").GetComponent<FactionButton>().ShowReputation();
+		Play.Wait(1);
+		var weapons = Array.FindAll(HostGame.Find("Army/RepRoot").GetComponentsInChildren<KSprite>(), x => x.name == "x");
+		Assert.Equal(10, weapons.Length);
+		Assert.Equal(4, Array.FindAll(weapons, x => x.Color == Palette.AlmostBlack).Length);
 		Play.NoScriptErrors();
 	}
 

@@ -49,6 +49,35 @@ public class MainMenuTests {
 		Play.NoScriptErrors();
 	}
 
+	// A scene without the tk2d camera: the controller is made from its prefab on first use and starts the app once.
+	[Fact]
+	public void AControllerMadeOnDemandStartsTheAppOnce() {
+		Play.Start();
+		Engine.Reset();
+		Assert.NotNull(SceneController.Instance);
+		Assert.Equal(30, uxGameCenter.Instance.Achievements.Count);
+		Play.NoScriptErrors();
+	}
+
+	// The host's own start reads the commands: a wait without its seconds is answered, and play goes on.
+	[Fact]
+	public void TheHostAnswersAWaitWithoutItsSeconds() {
+		string data = Play.Start();
+		var input = Console.In;
+		Console.SetIn(new StringReader("wait\nwait soon\ntap OptionsButton\n"));
+		string printed;
+		try {
+			var main = typeof(HostGame).Assembly.GetType("Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			printed = Printed(() => main.Invoke(null, new object[] { new[] { data } }));
+		}
+		finally {
+			Console.SetIn(input);
+			Play.Exited();
+		}
+		Assert.Contains("wait needs a number of seconds: soon", printed);
+		Assert.Contains("tapped OptionsButton", printed);
+	}
+
 	[Fact]
 	public void EachPageSlidesInAndBackReturnsToGeneral() {
 		Play.Start();

@@ -77,6 +77,10 @@ public static class Play {
 	// shutting-down flag) goes with it, so the next Start is a new start of the host.
 	public static void Quit() {
 		HostGame.Quit();
+		Exited();
+	}
+
+	public static void Exited() {
 		typeof(Alpha.SceneController).GetField("_isShuttingDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 

@@ -81,6 +81,42 @@ public class SaveTests {
 		Play.NoScriptErrors();
 	}
 
+	// The reminders the game asks for, in the place of the notifications stand-in (which keeps none).
+	class Reminders : uxLib.LocalNotifications {
+		public readonly System.Collections.Generic.Dictionary<string, DateTime> Dates = new System.Collections.Generic.Dictionary<string, DateTime>();
+		public override void Init() { }
+		public override bool IsInited => true;
+		public override bool IsSupported => true;
+		public override void ScheduleNotification(uxLib.LocalNotification notification, DateTime date) { Dates[notification.Id] = date; }
+		public override void UnscheduleNotification(string id) { Dates.Remove(id); }
+		public override void UnscheduleAllNotifications() { Dates.Clear(); }
+		public override int ScheduledNotificatonsCount => Dates.Count;
+	}
+
+	// Job 19: going to the background asks for the daily reminder at nine in the evening of the player's own day,
+	// here in a time zone whose date is not the UTC date.
+	[Fact]
+	public void PauseSetsTheDailyReminderOnTheLocalDay() {
+		var instance = typeof(uxLib.LocalNotifications).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		var reminders = new Reminders();
+		Environment.SetEnvironmentVariable("TZ", DateTime.UtcNow.Hour >= 12 ? "Etc/GMT-14" : "Etc/GMT+12");
+		TimeZoneInfo.ClearCachedData();
+		try {
+			Play.Start();
+			instance.SetValue(null, reminders);
+			HostGame.Pause(true);
+			DateTime now = DateTime.Now;
+			Assert.NotEqual(DateTime.UtcNow.Date, now.Date);
+			Assert.Equal(now.Date.AddHours(21).AddDays(now.Hour >= 21 ? 1 : 0), reminders.Dates["Notify.Daily"]);
+		}
+		finally {
+			instance.SetValue(null, null);
+			Environment.SetEnvironmentVariable("TZ", null);
+			TimeZoneInfo.ClearCachedData();
+		}
+		Play.NoScriptErrors();
+	}
+
 	// Job 20 on the main menu: back closes the open dialog (only it), and then the page goes back to General
 	// (a page alone: MainMenuTests).
 	[Fact]

@@ -84,10 +84,12 @@ namespace uxLib.AppConfigurator
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("AppConfigurator: the configuration could not be downloaded: " + www.error);
+                www.Dispose();
                 yield break;
             }
 
             AppConfig config = new AppConfig(www.text);
+            www.Dispose();
             ApplyConfig(config);
             SaveConfig(config);
         }
