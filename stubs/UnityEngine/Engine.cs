@@ -86,10 +86,10 @@ namespace UnityEngine
         internal static void Register(GameObject go) { _objects.Add(go); }
         internal static void Register(MonoBehaviour b) { _behaviours.Add(b); }
         internal static IEnumerable<GameObject> AllObjects() { return _objects.Where(o => !o._destroyed); }
-        internal static IEnumerable<GameObject> LiveObjects() { return _objects.Where(o => !o._destroyed && o.activeInHierarchy); }
+        internal static IEnumerable<GameObject> ActiveObjects() { return _objects.Where(o => !o._destroyed && o.activeInHierarchy); }
 
         internal static IEnumerable<Object> FindObjects(Type type) {
-            foreach (GameObject go in LiveObjects().ToArray()) {
+            foreach (GameObject go in ActiveObjects().ToArray()) {
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (Component c in go._components)
                     if (!c._destroyed && type.IsInstanceOfType(c)) yield return c;

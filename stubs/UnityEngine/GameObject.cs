@@ -127,7 +127,7 @@ namespace UnityEngine
         public static GameObject Find(string name) {
             if (name.Contains('/')) {
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in Engine.LiveObjects())
+                foreach (GameObject root in Engine.ActiveObjects())
                     if (root._transform._parent == null && root.name == parts[0]) {
                         if (parts.Length == 1) return root;
                         Transform t = root._transform.Find(parts[1]);
@@ -135,7 +135,7 @@ namespace UnityEngine
                     }
                 return null;
             }
-            return Engine.LiveObjects().FirstOrDefault(g => g.name == name);
+            return Engine.ActiveObjects().FirstOrDefault(g => g.name == name);
         }
 
         // Instantiate: copy the hierarchy and its components, then wake it up.
