@@ -27,27 +27,27 @@ namespace Alpha
 			
 			int nv = n;
 			int count = 2 * nv;
-			int v_0 = nv - 1;
+			int mid = nv - 1;
 			while (nv > 2)
 			{
 				if ((count--) <= 0)
 					return indices.ToArray();
 
-				int v1 = v_0;
-				if (nv <= v1)
-					v1 = 0;
-				v_0 = (v1 + 1); if (nv <= v_0) v_0 = 0;
-                int v_1 = (v_0 + 1); if (nv <= v_1) v_1 = 0;
+				int prev = mid;
+				if (nv <= prev)
+					prev = 0;
+				mid = (prev + 1); if (nv <= mid) mid = 0;
+                int next = (mid + 1); if (nv <= next) next = 0;
 
-                if (Snip(points, v1, v_0, v_1, nv, V))
+                if (Snip(points, prev, mid, next, nv, V))
                 {
-					int a = V[v1];
-					int b = V[v_0];
-					int c = V[v_1];
+					int a = V[prev];
+					int b = V[mid];
+					int c = V[next];
 					indices.Add(a + offset);
 					indices.Add(b + offset);
 					indices.Add(c + offset);
-					for (int v = v_0, v2 = v_0 + 1; v2 < nv; v++, v2++)
+					for (int v = mid, v2 = mid + 1; v2 < nv; v++, v2++)
 						V[v] = V[v2];
 					nv--;
 
