@@ -77,7 +77,7 @@ namespace uxLib.GameCenter
 
         internal void SetProgress(SyncDataSource source, float progress)
         {
-            SetProgress(source, Mathf.RoundToInt(progress * (float)MaxValue));
+            SetProgress(source, Mathf.RoundToInt(progress * MaxValue));
         }
 
         internal void SetProgress(SyncDataSource source, int value)
