@@ -41,13 +41,13 @@ public static class Animations
 
 	public static void VerticalFlip(IActionTarget target, float delay = 0f, Action action = null, Action callback = null, float scale = 1f)
 	{
-		VerticalFlipOut(target, new float?(delay), SoundManager.Instance.GetClip(Audio.FlipSfx), delegate
+		VerticalFlipOut(target, delay, SoundManager.Instance.GetClip(Audio.FlipSfx), delegate
 		{
 			if (action != null)
 			{
 				action();
 			}
-			VerticalFlipIn(target, new float?(0f), callback, scale);
+			VerticalFlipIn(target, 0f, callback, scale);
 		});
 	}
 
@@ -236,14 +236,14 @@ public static class Animations
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay + 0.5f),
-			new ActionRotateBy(new Vector3(0f, 0f, (float)((!right) ? 20 : -20)), 0.4f)
+			new ActionRotateBy(new Vector3(0f, 0f, (!right) ? 20 : -20), 0.4f)
 		}));
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay),
-			new ActionPositionBy((float)((!right) ? -4 : 4), 0f, 0f, 0.01f),
+			new ActionPositionBy((!right) ? -4 : 4, 0f, 0f, 0.01f),
 			new ActionDelay(0.5f),
-			new ActionPositionBy((float)((!right) ? -15 : 15), 0f, 0f, 0.4f),
+			new ActionPositionBy((!right) ? -15 : 15, 0f, 0f, 0.4f),
 			new ActionCallFunc(delegate(IActionTarget arg)
 			{
 				if (callBack != null)
@@ -315,12 +315,12 @@ public static class Animations
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay),
-			new ActionRotateBy(new Vector3(0f, 0f, (float)UnityEngine.Random.Range(20, 60)), num)
+			new ActionRotateBy(new Vector3(0f, 0f, UnityEngine.Random.Range(20, 60)), num)
 		}));
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay),
-			new ActionPositionTo(new Vector3(Help.TargetScreenMax.x + 100f, target.Position.y + (float)UnityEngine.Random.Range(-40, 40), zOffset), num),
+			new ActionPositionTo(new Vector3(Help.TargetScreenMax.x + 100f, target.Position.y + UnityEngine.Random.Range(-40, 40), zOffset), num),
 			new ActionCallFunc(delegate(IActionTarget arg)
 			{
 				if (callBack != null)
@@ -520,8 +520,8 @@ public static class Animations
 		}));
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
-			new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0f, 0f, (float)Help.Random.Next(-45, 45)), 2f)),
-			new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0f, 0f, (float)Help.Random.Next(-90, 90)), 1f))
+			new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0f, 0f, Help.Random.Next(-45, 45)), 2f)),
+			new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0f, 0f, Help.Random.Next(-90, 90)), 1f))
 		}));
 	}
 
