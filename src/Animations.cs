@@ -145,8 +145,7 @@ public static class Animations
 			{
 				action();
 			}
-			Action callback2 = callback;
-			HorizontalFlipIn(target, 0f, callback2, 1f);
+			HorizontalFlipIn(target, 0f, callback, 1f);
 		});
 	}
 
@@ -256,7 +255,7 @@ public static class Animations
 
 	public static Alpha.Action ApplyColor(IActionTarget target, Color color, float delay = 0f, Action action = null, Action callback = null)
 	{
-		Alpha.Action action2 = new ActionSequence(new ActionFiniteTime[]
+		Alpha.Action sequence = new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay),
 			new ActionCallFunc(delegate(IActionTarget arg)
@@ -275,8 +274,8 @@ public static class Animations
 				}
 			})
 		});
-		target.RunAction(action2);
-		return action2;
+		target.RunAction(sequence);
+		return sequence;
 	}
 
 	public static void FlyAway(IActionTarget target, float delay = 0f, Action action = null, Action callBack = null)
@@ -311,16 +310,16 @@ public static class Animations
 
 	public static void BlowRight(IActionTarget target, float delay, float zOffset, Action callBack = null)
 	{
-		float num = 1f + UnityEngine.Random.Range(0f, 0.5f);
+		float duration = 1f + UnityEngine.Random.Range(0f, 0.5f);
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay),
-			new ActionRotateBy(new Vector3(0f, 0f, UnityEngine.Random.Range(20, 60)), num)
+			new ActionRotateBy(new Vector3(0f, 0f, UnityEngine.Random.Range(20, 60)), duration)
 		}));
 		target.RunAction(new ActionSequence(new ActionFiniteTime[]
 		{
 			new ActionDelay(delay),
-			new ActionPositionTo(new Vector3(Help.TargetScreenMax.x + 100f, target.Position.y + UnityEngine.Random.Range(-40, 40), zOffset), num),
+			new ActionPositionTo(new Vector3(Help.TargetScreenMax.x + 100f, target.Position.y + UnityEngine.Random.Range(-40, 40), zOffset), duration),
 			new ActionCallFunc(delegate(IActionTarget arg)
 			{
 				if (callBack != null)
