@@ -109,7 +109,7 @@ public class AppDelegate : AppDelegateBase
 
 		GameSession.Current = new GameSession();
 		if(!GameSession.Current.Load())
-			GameSession.Current.Fee = -100000;
+			GameSession.Current.Fee = GameConst.DEFAULT_FEE;
 
 
 		QuestControl.Load();
