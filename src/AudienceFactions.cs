@@ -27,22 +27,22 @@ public class AudienceFactions : KGUI, IGameState
 
 		_items = new FactionButton[GameSession.Current.Factions.Length];
 
-		float btnOff = GameSession.Current.Factions.Length > 3 ? 102 : 0;
+		float btnOff = GameSession.Current.Factions.Length > IN_ROW ? 102 : 0;
 		float xOff = 0;
 		for(int i = 0, j = 0; i < GameSession.Current.Factions.Length; i++, j++)
 		{
 			if(j == 0)
 			{
 				//2 или 4 кнопки - специфическое отображение 
-				if((GameSession.Current.Factions.Length <= 3 && GameSession.Current.Factions.Length % 2 == 0) || (GameSession.Current.Factions.Length > 3 && i == 0))
+				if((GameSession.Current.Factions.Length <= IN_ROW && GameSession.Current.Factions.Length % 2 == 0) || (GameSession.Current.Factions.Length > IN_ROW && i == 0))
 				{
-					xOff = (GameSession.Current.Factions.Length - 3) % 2 == 0 ? -102 : 0;
+					xOff = (GameSession.Current.Factions.Length - IN_ROW) % 2 == 0 ? -102 : 0;
 				}
 			}
 			else if(j == IN_ROW)
 			{
 				j = 0;
-				if((GameSession.Current.Factions.Length - 3) % 2 == 0)
+				if((GameSession.Current.Factions.Length - IN_ROW) % 2 == 0)
 					xOff = -102;
 				else
 					xOff = 0;
@@ -69,7 +69,7 @@ public class AudienceFactions : KGUI, IGameState
 			
 			_items[i] = new GameObject(faction.Name).AddComponent<FactionButton>();
 			_items[i].transform.parent = transform;
-			_items[i].transform.localPosition = new Vector3(xOff, i >= 3 ? -btnOff : btnOff);
+			_items[i].transform.localPosition = new Vector3(xOff, i >= IN_ROW ? -btnOff : btnOff);
 			_items[i].Load(faction, GameSession.Current.LastAudienceFaction == faction);
 			_items[i].OnPressed += delegate(System.Object sender, EventArgs e)
 			{
