@@ -40,14 +40,14 @@ public class BlackMarketDialog : Dialog
         _itemSize = new Vector2(_size.x, 155);
 
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
-        _panel.Layer = 8;
+        _panel.Layer = Constants.DIALOG_LAYER;
         _panel.transform.parent = transform;
         _panel.transform.localPosition = Vector3.zero;
         _panel.Offset = 0;
 
         KSlicedSprite header = new GameObject("Header").AddComponent<KSlicedSprite>();
         header.transform.parent = transform;
-        header.Layer = 8;
+        header.Layer = Constants.DIALOG_LAYER;
         header.Load(GameOffer.OfferAtlas, "Rect");
         header.SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
         header.Color = Palette.MarketDark;
@@ -57,7 +57,7 @@ public class BlackMarketDialog : Dialog
         KText caption = new GameObject("Caption").AddComponent<KText>();
         caption.transform.parent = header.transform;
         caption.transform.localPosition = new Vector3(0, 0, -4);
-        caption.Layer = 8;
+        caption.Layer = Constants.DIALOG_LAYER;
         caption.FontPath = "Fonts/Rodchenko";
         caption.FontSize = 30;
         caption.Text = LangLibrary.GetText("Market.Title");
@@ -65,7 +65,7 @@ public class BlackMarketDialog : Dialog
 
         _closeButton = new GameObject("CloseButton").AddComponent<KSpriteButton>();
         _closeButton.transform.parent = header.transform;
-        _closeButton.gameObject.layer = 8;
+        _closeButton.gameObject.layer = Constants.DIALOG_LAYER;
         _closeButton.CollectionPath = GameOffer.OfferAtlas;
         _closeButton.NormalSpritePath = "CloseButton";
         _closeButton.NormalColor = Palette.Gray;
@@ -351,7 +351,7 @@ public class BlackMarketDialog : Dialog
         WaitingControl waiting = new GameObject("splash").AddComponent<WaitingControl>();
         waiting.transform.parent = transform;
         waiting.transform.localPosition = Vector3.zero;
-        waiting.Layer = 8;
+        waiting.Layer = Constants.DIALOG_LAYER;
         waiting.Size = new Vector2(_size.x, 500.0f);
         waiting.Load();
 
