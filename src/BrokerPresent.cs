@@ -20,7 +20,7 @@ public class BrokerPresent : MonoBehaviour
                     return;
 
                 SoundManager.Instance.PlaySfx("Audio/SFX/ui_buy", false);
-                int bonus = Help.Random.Next(2, 4);
+                int bonus = Help.Random.Next(GameConst.STARS_IN_GIFT_MIN, GameConst.STARS_IN_GIFT_MAX + 1);
                 Action callback = () =>
                     {
                         Alpha.Player.RealPlayer.StarCoins += bonus;

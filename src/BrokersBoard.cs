@@ -97,7 +97,7 @@ public class BrokersBoard : KGUI, IGameState
         _levelData = GetLevel(_level);
         _income = GetIncome();
 
-        _tapTarget = Help.Random.Next(1500, 2000);
+        _tapTarget = Help.Random.Next(GameConst.MIN_CLICK_VALUE, GameConst.MAX_CLICK_VALUE);
 
         GameSession.Current.State = GameSession.States.BrokersBoard;
         Gameplay.Instance.RootControl = this;
@@ -201,7 +201,7 @@ public class BrokersBoard : KGUI, IGameState
             }
 
             _taps = 0;
-            _tapTarget = Help.Random.Next(1500, 2000);
+            _tapTarget = Help.Random.Next(GameConst.MIN_CLICK_VALUE, GameConst.MAX_CLICK_VALUE);
 
             new GameObject("Gift").AddComponent<BrokerPresent>(); 
         };
