@@ -175,7 +175,7 @@ public class BrokersBoard : KGUI, IGameState
                     )
                 );
 
-            var lambdaAction = new Action(() =>
+            var addMoney = new Action(() =>
                 {
                     GameSession.Current.Money += _levelData.Income;
                     Alpha.Player.RealPlayer.TotalMoneyIncome += _levelData.Income;
@@ -191,7 +191,7 @@ public class BrokersBoard : KGUI, IGameState
                     ),
                     Gameplay.Instance.MoneyPositon,
                     0f,
-                    lambdaAction
+                    addMoney
                 );
 
             _taps++;
@@ -407,7 +407,7 @@ public class BrokersBoard : KGUI, IGameState
         _collectButton.Label.Label.Update();
         SetCollectPositions();
 
-        var lambdaAction = new Action(() =>
+        var addMoney = new Action(() =>
         {
             GameSession.Current.Money += _moneyForSave;
             Alpha.Player.RealPlayer.TotalMoneyIncome += _moneyForSave;
@@ -420,15 +420,15 @@ public class BrokersBoard : KGUI, IGameState
                 Help.Translate(_moneyPile[_moneyPile.Count-1].transform.position, 0, 0, -7),
                 Gameplay.Instance.MoneyPositon,
                 0f,
-                lambdaAction
+                addMoney
             );
 
         SoundManager.Instance.PlaySfx("Audio/SFX/ui_buy", false);
 
-        var i = true;
+        var showPuff = true;
         while (_moneyPile.Count > 1)
         {
-            if (i)
+            if (showPuff)
             {
                 MoneyPuff.Show
                     (
@@ -440,7 +440,7 @@ public class BrokersBoard : KGUI, IGameState
                     );
             }
 
-            i = !i;
+            showPuff = !showPuff;
 
             Destroy(_moneyPile[1].gameObject);
             _moneyPile.RemoveAt(1);
