@@ -143,7 +143,7 @@ public class DataTreeNode {
 	}
 	
 	public void SaveToStream(BinaryWriter stream) {
-		stream.Write((int)_entries.Count);
+		stream.Write(_entries.Count);
 		
 		foreach(KeyValuePair<string, DataEntry> entryPair in _entries) {
 			DataTypes type = entryPair.Value.DataType;
@@ -152,7 +152,7 @@ public class DataTreeNode {
 				type = DataTypes.Null;
 			}
 			stream.Write((byte)type);
-			stream.Write((string)entryPair.Key);
+			stream.Write(entryPair.Key);
 			
 			switch(type) {
 			case DataTypes.Node: // node
