@@ -182,20 +182,20 @@ public static class Dialogs
 
         var heartsParticleL = ((GameObject) MonoBehaviour.Instantiate(Resources.Load(Constants.PARTICLES_PATH + "PassionHeart"))).GetComponent<ParticleSystem>();
         heartsParticleL.transform.parent = dialog.transform;
-        heartsParticleL.transform.localPosition = (Vector3)dialog.TitleIcon.transform.localPosition + new Vector3(-180, 0, 0.01f);
+        heartsParticleL.transform.localPosition = dialog.TitleIcon.transform.localPosition + new Vector3(-180, 0, 0.01f);
         heartsParticleL.startDelay += 0.2f;
 
         var heartsParticleR = ((GameObject) MonoBehaviour.Instantiate(Resources.Load(Constants.PARTICLES_PATH + "PassionHeart"))).GetComponent<ParticleSystem>();
         heartsParticleR.transform.parent = dialog.transform;
-        heartsParticleR.transform.localPosition =  (Vector3)dialog.TitleIcon.transform.localPosition + new Vector3(180, 0, 0.01f);
+        heartsParticleR.transform.localPosition =  dialog.TitleIcon.transform.localPosition + new Vector3(180, 0, 0.01f);
 
         var plusesParticleL = ((GameObject) MonoBehaviour.Instantiate(Resources.Load(Constants.PARTICLES_PATH + "PassionPlus"))).GetComponent<ParticleSystem>();
         plusesParticleL.transform.parent = dialog.transform;
-        plusesParticleL.transform.localPosition =  (Vector3)dialog.TitleIcon.transform.localPosition + new Vector3(-180, 0, 0.02f);
+        plusesParticleL.transform.localPosition =  dialog.TitleIcon.transform.localPosition + new Vector3(-180, 0, 0.02f);
 
         var plusesParticleR = ((GameObject) MonoBehaviour.Instantiate(Resources.Load(Constants.PARTICLES_PATH + "PassionPlus"))).GetComponent<ParticleSystem>();
         plusesParticleR.transform.parent = dialog.transform;
-        plusesParticleR.transform.localPosition =  (Vector3)dialog.TitleIcon.transform.localPosition + new Vector3(180, 0, 0.02f);
+        plusesParticleR.transform.localPosition =  dialog.TitleIcon.transform.localPosition + new Vector3(180, 0, 0.02f);
         plusesParticleR.startDelay += 0.2f;
                 
         dialog.OnCloseHandler += res =>
