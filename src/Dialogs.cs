@@ -16,7 +16,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.white;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetText("Logout.Text");
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
@@ -148,7 +148,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.white;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetPassionText(faction, who);
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
@@ -224,7 +224,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.black;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetText("War.Text");
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
@@ -276,7 +276,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.black;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetText("War.DefeatText");
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
@@ -290,7 +290,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.black;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetText("War.VictoryText");
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
@@ -351,7 +351,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.black;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetText("Cataclysm.Text");
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
@@ -408,7 +408,7 @@ public static class Dialogs
         var text = new GameObject("Text").AddComponent<KText>();
         text.Color = Color.black;
         text.FontPath = Constants.BOOK_FONT_PATH;
-        text.FontSize = 30;
+        text.FontSize = Constants.TEXT_FONT_SIZE;
         text.Text = LangLibrary.GetText("Cataclysm.Text");
         text.MaxWidth = Help.ScreenSize.x * Constants.MAX_FILL;
         text.Load();
