@@ -226,8 +226,8 @@ public static class DialogsPoolEffects
         _fade.transform.parent = SceneController.Instance.DialogsPool.Root;
         _fade.transform.localPosition = new Vector3(-_fade.ContentSize.x * 0.5f, -_fade.ContentSize.y * 0.5f, 10);
         _fade.Proportional = false;
-        _fade.Color1 = new Color32((byte)6, (byte)0, (byte)39, (byte)255);
-        _fade.Color2 = new Color32((byte)6, (byte)0, (byte)39, (byte)0);
+        _fade.Color1 = new Color32(6, 0, 39, 255);
+        _fade.Color2 = new Color32(6, 0, 39, 0);
         _fade.Opacity = 0;
         _fade.UvShift = 0.15f;
         _fade.UvSpread = 0.2f;
