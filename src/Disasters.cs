@@ -17,16 +17,16 @@ public class Disasters : ISerializable
 
     public Disasters() : base()
     {
-        ctor();
+        Init();
     }
 
     public Disasters(BinaryReader reader) : base()
     {
-        ctor();
+        Init();
         Deserialize(reader);
     }
 
-    public void ctor()
+    public void Init()
     {
         _all = new Disaster[] { War, Cataclysm };
     }
