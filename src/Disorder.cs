@@ -54,14 +54,14 @@ public class Disorder : Target, ISerializable
                 KeyName = "Delation";
                 Aftermath = Types.Revolution;
                 SfxPath = "Audio/SFX/event_conspiracy";
-                TurnsLeft = 3;
+                TurnsLeft = GameConst.DISORDER_TURNS;
                 break;
             case Types.Revolution:
                 Id = 2002;
                 Name = LangLibrary.GetText("Action.Revolution");
                 KeyName = "Revolution";
                 SfxPath = "Audio/SFX/event_revolt";
-                TurnsLeft = 3;
+                TurnsLeft = GameConst.DISORDER_TURNS;
                 break;
             case Types.Attempt:
                 Id = 2001;
