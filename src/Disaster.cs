@@ -24,7 +24,7 @@ public class Disaster : Target, ISerializable
     public int TurnsLeft;
     public short Parameter;
 
-    public float SafeZone = 10;
+    public float SafeZone = GameConst.EVENTS_SAFE_ZONE;
 
     private bool _isActive; 
 
