@@ -45,7 +45,7 @@ public class Faction : Target, ISerializable
 
     public Faction() : base()
     {
-        Reputation = 7;
+        Reputation = GameConst.STARTING_REPUTATION;
         Jailed = -1;
         JailedCounter = 0;
         _warnings = 0;
@@ -69,7 +69,7 @@ public class Faction : Target, ISerializable
         }
         set
         {
-            _reputation = value < 0 ? 0 : value > GameConst.REPUTATION_MAX_TWICE ? GameConst.REPUTATION_MAX_TWICE : GameSession.Current.Disasters.War.IsActive && Id == (int)FactionsIds.Military && value > 10 ? 10 : Jailed > 0 ? _reputation : value;
+            _reputation = value < 0 ? 0 : value > GameConst.REPUTATION_MAX_TWICE ? GameConst.REPUTATION_MAX_TWICE : GameSession.Current.Disasters.War.IsActive && Id == (int)FactionsIds.Military && value > GameConst.REPUTATION_MAX_LEVEL ? GameConst.REPUTATION_MAX_LEVEL : Jailed > 0 ? _reputation : value;
         }
     }
 
@@ -149,7 +149,7 @@ public class Faction : Target, ISerializable
  
     public void SetJailed()
     {
-        Reputation = 5;
+        Reputation = GameConst.JAILED_REPUTATION;
         Jailed = 4;
         ActiveDisorder = null;
         JailedCounter++;   
