@@ -7,7 +7,7 @@ public class Droplet : MonoBehaviour
     private const float DEATHTIME = 0.3f;
 
     private float _lifeTime;
-    private float _isDestroying;
+    private float _deathTimeLeft;
     private bool _isActive;
     #endregion
 
@@ -25,7 +25,7 @@ public class Droplet : MonoBehaviour
             if (_isActive)
             {
                 _lifeTime = LIFETIME;
-                _isDestroying = 0;
+                _deathTimeLeft = 0;
                 Sprite.transform.localScale = new Vector3(1f, 1f, 1f);
                 Sprite.color = new Color(1f, 1f, 1f, 1f);
                 Material.SetInt("_BumpAmt", 30);
@@ -67,20 +67,20 @@ public class Droplet : MonoBehaviour
             return;
 
         transform.Translate(0f, -15f * Time.deltaTime, 0f);
-        if (_isDestroying > 0)
+        if (_deathTimeLeft > 0)
         {
-            _isDestroying -= Time.deltaTime;
-            if (_isDestroying < 0)
+            _deathTimeLeft -= Time.deltaTime;
+            if (_deathTimeLeft < 0)
             {
-                _isDestroying = 0f;
+                _deathTimeLeft = 0f;
                 IsDead = true;
             }
 
-            float scale = Mathf.Lerp(1f, 0.5f, 1f - _isDestroying / DEATHTIME);
+            float scale = Mathf.Lerp(1f, 0.5f, 1f - _deathTimeLeft / DEATHTIME);
             
             Sprite.transform.localScale = new Vector3(scale, scale, scale);
-            Sprite.color = new Color(1f, 1f, 1f, Mathf.Lerp(1f, 0f, 1f - _isDestroying / DEATHTIME));
-            Material.SetInt("_BumpAmt", (int)Mathf.Lerp(30f, 0, 1f - _isDestroying / DEATHTIME));
+            Sprite.color = new Color(1f, 1f, 1f, Mathf.Lerp(1f, 0f, 1f - _deathTimeLeft / DEATHTIME));
+            Material.SetInt("_BumpAmt", (int)Mathf.Lerp(30f, 0, 1f - _deathTimeLeft / DEATHTIME));
         }
         else
         {
@@ -88,7 +88,7 @@ public class Droplet : MonoBehaviour
             if (_lifeTime < 0)
             {
                 _lifeTime = LIFETIME;
-                _isDestroying = DEATHTIME;
+                _deathTimeLeft = DEATHTIME;
             }
         }
     }
