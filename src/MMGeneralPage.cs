@@ -9,17 +9,17 @@ public class MMGeneralPage : MMPage
 {
 	private void Awake()
 	{
-		int num = (!Player.RealPlayer.IsApplicationRated) ? 4 : 3;
-		float num2 = 120f;
-		Vector3 vector = new Vector3
+		int buttonCount = (!Player.RealPlayer.IsApplicationRated) ? 4 : 3;
+		float spacing = 120f;
+		Vector3 position = new Vector3
 		{
-			x = Help.ScreenCenter.x - (float)(num - 1) * num2 * 0.5f,
+			x = Help.ScreenCenter.x - (buttonCount - 1) * spacing * 0.5f,
 			y = this._guiTopLevel,
 			z = 0f
 		};
 		this._btnAchievements = new GameObject("AchievementsButton").gameObject.AddComponent<KSpriteButton>();
 		this._btnAchievements.transform.parent = base.transform;
-		this._btnAchievements.transform.localPosition = vector;
+		this._btnAchievements.transform.localPosition = position;
 		this._btnAchievements.CollectionPath = "Atlases/MainMenu/MainMenu";
 		this._btnAchievements.NormalSpritePath = "Achievements";
 		this._btnAchievements.NormalColor = Color.white;
@@ -28,12 +28,12 @@ public class MMGeneralPage : MMPage
 		{
 			this._mm.SwithToPage(MainMenuPages.Achievements);
 		};
-		vector.x += num2;
+		position.x += spacing;
 		if (!Player.RealPlayer.IsApplicationRated)
 		{
 			this._btnRate = new GameObject("RateButton").gameObject.AddComponent<KSpriteButton>();
 			this._btnRate.transform.parent = base.transform;
-			this._btnRate.transform.localPosition = vector;
+			this._btnRate.transform.localPosition = position;
 			this._btnRate.CollectionPath = "Atlases/MainMenu/MainMenu";
 			this._btnRate.NormalSpritePath = "Rate";
 			this._btnRate.NormalColor = Palette.FreeYellow;
@@ -42,11 +42,11 @@ public class MMGeneralPage : MMPage
 			{
 				SceneController.Instance.DialogsPool.ShowDialog(RateItDialog.Show(null));
 			};
-			vector.x += num2;
+			position.x += spacing;
 		}
 		this._btnStatistic = new GameObject("StatisticButton").gameObject.AddComponent<KSpriteButton>();
 		this._btnStatistic.transform.parent = base.transform;
-		this._btnStatistic.transform.localPosition = vector;
+		this._btnStatistic.transform.localPosition = position;
 		this._btnStatistic.CollectionPath = "Atlases/MainMenu/MainMenu";
 		this._btnStatistic.NormalSpritePath = "Stats";
 		this._btnStatistic.NormalColor = Color.white;
@@ -55,10 +55,10 @@ public class MMGeneralPage : MMPage
 		{
 			this._mm.SwithToPage(MainMenuPages.Statistic);
 		};
-		vector.x += num2;
+		position.x += spacing;
 		this._btnOptions = new GameObject("OptionsButton").gameObject.AddComponent<KSpriteButton>();
 		this._btnOptions.transform.parent = base.transform;
-		this._btnOptions.transform.localPosition = vector;
+		this._btnOptions.transform.localPosition = position;
 		this._btnOptions.CollectionPath = "Atlases/MainMenu/MainMenu";
 		this._btnOptions.NormalSpritePath = "Settings";
 		this._btnOptions.NormalColor = Color.white;
@@ -73,18 +73,18 @@ public class MMGeneralPage : MMPage
 		this._logo.Load("Atlases/MainMenu/MainMenu", "Logo");
 		this._backRays = new GameObject("Rays").AddComponent<KGUI>();
 		this._backRays.transform.parent = base.transform;
-		vector = this._logo.transform.localPosition;
-		vector.y += 100f;
-		vector.z = 0.1f;
-		this._backRays.transform.localPosition = Help.Translate(vector, 0f, 0f, 1f);
+		position = this._logo.transform.localPosition;
+		position.y += 100f;
+		position.z = 0.1f;
+		this._backRays.transform.localPosition = Help.Translate(position, 0f, 0f, 1f);
 		for (int i = 0; i < 8; i++)
 		{
-			KSprite ksprite = new GameObject(i.ToString()).AddComponent<KSprite>();
-			ksprite.transform.parent = this._backRays.transform;
-			ksprite.transform.localPosition = new Vector3(0f, 0f, 0f);
-			ksprite.transform.Rotate(0f, 0f, (float)(45 * i));
-			ksprite.Color = new Color32(193, 0, 29, byte.MaxValue);
-			ksprite.Load("Atlases/MainMenu/MainMenu", "Ray");
+			KSprite ray = new GameObject(i.ToString()).AddComponent<KSprite>();
+			ray.transform.parent = this._backRays.transform;
+			ray.transform.localPosition = new Vector3(0f, 0f, 0f);
+			ray.transform.Rotate(0f, 0f, 45 * i);
+			ray.Color = new Color32(193, 0, 29, byte.MaxValue);
+			ray.Load("Atlases/MainMenu/MainMenu", "Ray");
 		}
 		this._backRays.RunAction(new ActionRepeatForever(new ActionSequence(new ActionFiniteTime[]
 		{
@@ -93,19 +93,19 @@ public class MMGeneralPage : MMPage
 			new ActionRotateBy(new Vector3(0f, 0f, -45f), 0.8f),
 			new ActionRotateBy(new Vector3(0f, 0f, -45f), 0.8f)
 		})));
-		KSprite ksprite2 = new GameObject("Name").AddComponent<KSprite>();
-		ksprite2.Load("Atlases/MainMenu/MainMenu", "Outbreak");
-		ksprite2.transform.parent = base.transform;
-		vector = this._logo.transform.localPosition;
-		vector.x -= this._logo.Size.x * 0.5f;
-		vector.y -= 382f;
-		ksprite2.transform.localPosition = vector;
+		KSprite gameName = new GameObject("Name").AddComponent<KSprite>();
+		gameName.Load("Atlases/MainMenu/MainMenu", "Outbreak");
+		gameName.transform.parent = base.transform;
+		position = this._logo.transform.localPosition;
+		position.x -= this._logo.Size.x * 0.5f;
+		position.y -= 382f;
+		gameName.transform.localPosition = position;
 		Vector2 size = new Vector2(404f, 100f);
-		vector.y -= 25f;
-		vector.x = this._logo.transform.localPosition.x + (-this._logo.Size.x + size.x) * 0.5f;
+		position.y -= 25f;
+		position.x = this._logo.transform.localPosition.x + (-this._logo.Size.x + size.x) * 0.5f;
 		this._btnCampaign = new GameObject("Campaign").gameObject.AddComponent<KSkewedSimpleButton>();
 		this._btnCampaign.transform.parent = base.transform;
-		this._btnCampaign.transform.localPosition = Help.Translate(vector, 0f, 0f, -0.1f);
+		this._btnCampaign.transform.localPosition = Help.Translate(position, 0f, 0f, -0.1f);
 		this._btnCampaign.Size = size;
 		this._btnCampaign.Skew = new Vector2(0f, 0.12f);
 		this._btnCampaign.NormalColor = new Color32(227, byte.MaxValue, 36, byte.MaxValue);
@@ -126,10 +126,10 @@ public class MMGeneralPage : MMPage
 		this._btnFb.NormalColor = Color.white;
 		this._btnFb.PressedColor = Palette.Teal;
 		this._btnFb.Load();
-		vector.y -= 113f;
-		vector.x = this._logo.transform.localPosition.x + (-this._logo.Size.x + this._btnFb.Size.x) * 0.5f;
+		position.y -= 113f;
+		position.x = this._logo.transform.localPosition.x + (-this._logo.Size.x + this._btnFb.Size.x) * 0.5f;
 		this._btnFb.transform.parent = base.transform;
-		this._btnFb.transform.localPosition = vector;
+		this._btnFb.transform.localPosition = position;
 		this._btnFb.OnPressed += this.OnFbButtonPressed;
 		base.UpdateFbStatus(false, true);
 		uxAppodeal.Instance.HideBanner();
@@ -151,20 +151,20 @@ public class MMGeneralPage : MMPage
 	{
 		if (effect)
 		{
-			float num = 0.4f;
+			float delay = 0.4f;
 			if (this._btnAchievements != null)
 			{
-				Animations.MMBubble(this._btnAchievements, num += 0.1f);
+				Animations.MMBubble(this._btnAchievements, delay += 0.1f);
 			}
 			if (this._btnRate != null)
 			{
-				Animations.MMBubble(this._btnRate, num += 0.1f);
+				Animations.MMBubble(this._btnRate, delay += 0.1f);
 			}
-			Animations.MMBubble(this._btnStatistic, num += 0.1f);
-			Animations.MMBubble(this._btnOptions, num += 0.1f);
-			num = 0.4f;
-			Animations.MMBubble(this._btnCampaign, num += 0.1f);
-			Animations.MMBubble(this._btnFb, num += 0.1f);
+			Animations.MMBubble(this._btnStatistic, delay += 0.1f);
+			Animations.MMBubble(this._btnOptions, delay += 0.1f);
+			delay = 0.4f;
+			Animations.MMBubble(this._btnCampaign, delay += 0.1f);
+			Animations.MMBubble(this._btnFb, delay += 0.1f);
 		}
 		base.OnEnterTransitionComplete(effect);
 	}
@@ -233,13 +233,13 @@ public class MMGeneralPage : MMPage
 
 	protected override void OnFbLoggedIn(bool animate)
 	{
-		KSprite ksprite = new GameObject("V").AddComponent<KSprite>();
-		ksprite.transform.parent = this._btnFb.transform;
-		ksprite.transform.localPosition = new Vector3(0f, -45f, -1f);
-		ksprite.Load("Atlases/MainMenu/MainMenu", "Connected");
+		KSprite mark = new GameObject("V").AddComponent<KSprite>();
+		mark.transform.parent = this._btnFb.transform;
+		mark.transform.localPosition = new Vector3(0f, -45f, -1f);
+		mark.Load("Atlases/MainMenu/MainMenu", "Connected");
 		if (animate)
 		{
-			Animations.DropDown(ksprite, 0f, null, null, null);
+			Animations.DropDown(mark, 0f, null, null, null);
 		}
 	}
 
