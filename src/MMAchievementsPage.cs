@@ -9,40 +9,40 @@ public class MMAchievementsPage : MMPage
 	private void Awake()
 	{
 		this.CreateHeader(LangLibrary.GetText("Achievements.Title"));
-		KSprite ksprite = new GameObject("PageIcon").AddComponent<KSprite>();
-		ksprite.transform.parent = base.transform;
-		ksprite.transform.localPosition = new Vector3(Help.ScreenCenter.x, this._guiTopLevel);
-		ksprite.Load("Atlases/MainMenu/MainMenu", "Achievements");
+		KSprite icon = new GameObject("PageIcon").AddComponent<KSprite>();
+		icon.transform.parent = base.transform;
+		icon.transform.localPosition = new Vector3(Help.ScreenCenter.x, this._guiTopLevel);
+		icon.Load("Atlases/MainMenu/MainMenu", "Achievements");
 		this.CreateBackButton();
 		this.BackButton.transform.Translate(100f, 0f, 0f);
 		this.BackButton.OnPressed += delegate(object sender, EventArgs e)
 		{
 			this._mm.SwithToPage(MainMenuPages.General);
 		};
-		KSpriteButton ksspriteButton = new GameObject("achv").AddComponent<KSpriteButton>();
-		ksspriteButton.transform.parent = base.transform;
-		ksspriteButton.transform.localPosition = Help.Translate(this.BackButton.transform.localPosition, -this.BackButton.Size.x * 0.5f - 60f, 0f, 0f);
-		ksspriteButton.CollectionPath = "Atlases/MainMenu/MainMenu";
-		ksspriteButton.NormalSpritePath = "btnAchievements";
-		ksspriteButton.NormalColor = Color.white;
-		ksspriteButton.Load();
-		ksspriteButton.OnPressed += delegate(object sender, EventArgs args)
+		KSpriteButton button = new GameObject("achv").AddComponent<KSpriteButton>();
+		button.transform.parent = base.transform;
+		button.transform.localPosition = Help.Translate(this.BackButton.transform.localPosition, -this.BackButton.Size.x * 0.5f - 60f, 0f, 0f);
+		button.CollectionPath = "Atlases/MainMenu/MainMenu";
+		button.NormalSpritePath = "btnAchievements";
+		button.NormalColor = Color.white;
+		button.Load();
+		button.OnPressed += delegate(object sender, EventArgs args)
 		{
 			uxGameCenter.Instance.ShowAchievements(null);
 		};
-		ksspriteButton = new GameObject("lb").AddComponent<KSpriteButton>();
-		ksspriteButton.transform.parent = base.transform;
-		ksspriteButton.transform.localPosition = Help.Translate(this.BackButton.transform.localPosition, -this.BackButton.Size.x * 0.5f - 160f, 0f, 0f);
-		ksspriteButton.CollectionPath = "Atlases/MainMenu/MainMenu";
-		ksspriteButton.NormalSpritePath = "btnLeaderboards";
-		ksspriteButton.NormalColor = Color.white;
-		ksspriteButton.Load();
-		ksspriteButton.OnPressed += delegate(object sender, EventArgs args)
+		button = new GameObject("lb").AddComponent<KSpriteButton>();
+		button.transform.parent = base.transform;
+		button.transform.localPosition = Help.Translate(this.BackButton.transform.localPosition, -this.BackButton.Size.x * 0.5f - 160f, 0f, 0f);
+		button.CollectionPath = "Atlases/MainMenu/MainMenu";
+		button.NormalSpritePath = "btnLeaderboards";
+		button.NormalColor = Color.white;
+		button.Load();
+		button.OnPressed += delegate(object sender, EventArgs args)
 		{
 			uxGameCenter.Instance.ShowLeaderboards(null);
 		};
-		float num = this._guiHeaderLevel - 50f;
-		float num2 = 170f;
+		float topLevel = this._guiHeaderLevel - 50f;
+		float bottomLevel = 170f;
 		CarrouselListBox carrouselListBox = new GameObject("Scroll").AddComponent<CarrouselListBox>();
 		Vector2 colliderSize = new Vector2(Help.ScreenSize.x * 0.8f, 0f);
 		AchievementView achievementView = null;
@@ -56,7 +56,7 @@ public class MMAchievementsPage : MMPage
 			list.Add(achievementView);
 		}
 		carrouselListBox.transform.parent = base.transform;
-		carrouselListBox.transform.localPosition = new Vector3(Help.ScreenCenter.x, num2 + (num - num2) * 0.5f, 0f);
+		carrouselListBox.transform.localPosition = new Vector3(Help.ScreenCenter.x, bottomLevel + (topLevel - bottomLevel) * 0.5f, 0f);
 		carrouselListBox.Orientation = CarrouselMenu.ScrollOrientation.Vertical;
 		carrouselListBox.Style = CarrouselMenu.ScrollStyle.Round;
 		carrouselListBox.DistanceStep = achievementView.Size.y + 30f;
