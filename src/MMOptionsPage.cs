@@ -11,24 +11,24 @@ public class MMOptionsPage : MMPage
 	private void Awake()
 	{
 		this._title = this.CreateHeader(LangLibrary.GetText("Settings.Title"));
-		KSprite ksprite = new GameObject("PageIcon").AddComponent<KSprite>();
-		ksprite.transform.parent = base.transform;
-		ksprite.transform.localPosition = new Vector3(Help.ScreenCenter.x, this._guiTopLevel, -1f);
-		ksprite.Load("Atlases/MainMenu/MainMenu", "Settings");
+		KSprite icon = new GameObject("PageIcon").AddComponent<KSprite>();
+		icon.transform.parent = base.transform;
+		icon.transform.localPosition = new Vector3(Help.ScreenCenter.x, this._guiTopLevel, -1f);
+		icon.Load("Atlases/MainMenu/MainMenu", "Settings");
 		this._backButton = this.CreateBackButton();
 		this._backButton.OnPressed += delegate(object sender, EventArgs e)
 		{
 			this._mm.SwithToPage(MainMenuPages.General);
 		};
-		float num = this._guiHeaderLevel - 120f;
-		float num2 = 220f;
+		float top = this._guiHeaderLevel - 120f;
+		float bottom = 220f;
 		this._selectorSprite = new GameObject("CurrentLocale").AddComponent<KSprite>();
 		this._selectorSprite.Load("Atlases/MainMenu/MainMenu", "CurrentLocale");
 		this._selectorSprite.ActionsLocalMode = true;
 		this._selectorSprite.Visible = false;
 		this._languages = new GameObject("Languages").AddComponent<CarrouselListBox>();
 		this._languages.transform.parent = base.transform;
-		this._languages.transform.localPosition = new Vector3(Help.ScreenCenter.x, num, 0f);
+		this._languages.transform.localPosition = new Vector3(Help.ScreenCenter.x, top, 0f);
 		this._languages.ColliderSize = new Vector2(Help.TargetScreenSize.x - 100f, 130f);
 		this._languages.ScaleStep = 0f;
 		this._languages.ScaleToAlpha = 0f;
@@ -57,29 +57,29 @@ public class MMOptionsPage : MMPage
 		}
 		if (Help.TargetScreenSize.x < this._languages.DistanceStep * this._languages[0].Size.x)
 		{
-			KSprite ksprite2 = new GameObject("rArrow").AddComponent<KSprite>();
-			ksprite2.transform.parent = base.transform;
-			ksprite2.transform.localPosition = new Vector3(Help.TargetScreenMax.x - 20f, this._languages.transform.localPosition.y, 0f);
-			ksprite2.Load("Atlases/MainMenu/MainMenu", "Arrow");
-			KSprite ksprite3 = new GameObject("lArrow").AddComponent<KSprite>();
-			ksprite3.transform.parent = base.transform;
-			ksprite3.transform.localPosition = new Vector3(Help.TargetScreenZero.x + 20f, this._languages.transform.localPosition.y, 0f);
-			ksprite3.Load("Atlases/MainMenu/MainMenu", "Arrow");
-			ksprite3.Sprite.scale = new Vector3(-1f, 1f, 1f);
+			KSprite rightArrow = new GameObject("rArrow").AddComponent<KSprite>();
+			rightArrow.transform.parent = base.transform;
+			rightArrow.transform.localPosition = new Vector3(Help.TargetScreenMax.x - 20f, this._languages.transform.localPosition.y, 0f);
+			rightArrow.Load("Atlases/MainMenu/MainMenu", "Arrow");
+			KSprite leftArrow = new GameObject("lArrow").AddComponent<KSprite>();
+			leftArrow.transform.parent = base.transform;
+			leftArrow.transform.localPosition = new Vector3(Help.TargetScreenZero.x + 20f, this._languages.transform.localPosition.y, 0f);
+			leftArrow.Load("Atlases/MainMenu/MainMenu", "Arrow");
+			leftArrow.Sprite.scale = new Vector3(-1f, 1f, 1f);
 		}
 		else
 		{
 			this._languages.UserInteractive = false;
 		}
-		num -= 150f;
+		top -= 150f;
 		this._audioControl = AudioControl.Create(-1f);
 		this._audioControl.transform.parent = base.transform;
-		this._audioControl.transform.localPosition = new Vector3(Help.ScreenCenter.x, num, -1f);
+		this._audioControl.transform.localPosition = new Vector3(Help.ScreenCenter.x, top, -1f);
 		this._audioControl.Load();
 		Vector2 size = new Vector2(380f, 75f);
 		this._btnFb = new GameObject("FbButton").AddComponent<KSlicedButton>();
 		this._btnFb.transform.parent = base.transform;
-		this._btnFb.transform.localPosition = new Vector3(Help.ScreenCenter.x, num2, 0f);
+		this._btnFb.transform.localPosition = new Vector3(Help.ScreenCenter.x, bottom, 0f);
 		this._btnFb.CollectionPath = "Atlases/Gameplay/Gameplay";
 		this._btnFb.NormalSpritePath = "Rect";
 		this._btnFb.FontPath = "Fonts/MyriadPro";
@@ -92,14 +92,14 @@ public class MMOptionsPage : MMPage
 		this._btnFb.OnPressed += this.OnFbButtonPressed;
 		this._btnFb.Label.transform.Translate(15f, 0f, 0f);
 		base.UpdateFbStatus(false, true);
-		num2 += this._btnFb.Size.y + 20f;
-		KSprite ksprite4 = new GameObject("Icon").AddComponent<KSprite>();
-		ksprite4.Load("Atlases/MainMenu/MainMenu", "Fb2");
-		ksprite4.transform.parent = this._btnFb.transform;
-		ksprite4.transform.localPosition = new Vector3(size.x * -0.5f + 80f, (size.y - ksprite4.Size.y) * -0.5f + 1f, -0.1f);
+		bottom += this._btnFb.Size.y + 20f;
+		KSprite fbIcon = new GameObject("Icon").AddComponent<KSprite>();
+		fbIcon.Load("Atlases/MainMenu/MainMenu", "Fb2");
+		fbIcon.transform.parent = this._btnFb.transform;
+		fbIcon.transform.localPosition = new Vector3(size.x * -0.5f + 80f, (size.y - fbIcon.Size.y) * -0.5f + 1f, -0.1f);
 		this._btnRestoreIap = new GameObject("RestoreButton").AddComponent<KSlicedButton>();
 		this._btnRestoreIap.transform.parent = base.transform;
-		this._btnRestoreIap.transform.localPosition = new Vector3(Help.ScreenCenter.x, num2, 0f);
+		this._btnRestoreIap.transform.localPosition = new Vector3(Help.ScreenCenter.x, bottom, 0f);
 		this._btnRestoreIap.CollectionPath = "Atlases/Gameplay/Gameplay";
 		this._btnRestoreIap.NormalSpritePath = "Rect";
 		this._btnRestoreIap.FontPath = "Fonts/MyriadPro";
@@ -110,10 +110,10 @@ public class MMOptionsPage : MMPage
 		this._btnRestoreIap.Load();
 		this._btnRestoreIap.Size = size;
 		this._btnRestoreIap.OnPressed += this.OnRestoreIapPressed;
-		num2 += this._btnRestoreIap.Size.y + 20f;
+		bottom += this._btnRestoreIap.Size.y + 20f;
 		this._btnResetHints = new GameObject("ResetHintsButton").AddComponent<KSlicedButton>();
 		this._btnResetHints.transform.parent = base.transform;
-		this._btnResetHints.transform.localPosition = new Vector3(Help.ScreenCenter.x, num2, 0f);
+		this._btnResetHints.transform.localPosition = new Vector3(Help.ScreenCenter.x, bottom, 0f);
 		this._btnResetHints.CollectionPath = "Atlases/Gameplay/Gameplay";
 		this._btnResetHints.NormalSpritePath = "Rect";
 		this._btnResetHints.FontPath = "Fonts/MyriadPro";
@@ -129,10 +129,10 @@ public class MMOptionsPage : MMPage
 			Player.RealPlayer.ResetTutorial();
 			MMGeneralPage.StartGame();
 		};
-		num2 += this._btnResetHints.Size.y + 20f;
+		bottom += this._btnResetHints.Size.y + 20f;
 		this._btnQuality = new GameObject("QualityButton").AddComponent<KSlicedButton>();
 		this._btnQuality.transform.parent = base.transform;
-		this._btnQuality.transform.localPosition = new Vector3(Help.ScreenCenter.x, num2, 0f);
+		this._btnQuality.transform.localPosition = new Vector3(Help.ScreenCenter.x, bottom, 0f);
 		this._btnQuality.CollectionPath = "Atlases/Gameplay/Gameplay";
 		this._btnQuality.NormalSpritePath = "Rect";
 		this._btnQuality.FontPath = "Fonts/MyriadPro";
