@@ -43,11 +43,11 @@ public class MMStatisticPage : MMPage
 
 		for (int i = 0; i < list.Count; ++i)
 		{
-			Alpha.Achievement aa = list[i] as Alpha.Achievement;
+			Alpha.Achievement achievement = list[i] as Alpha.Achievement;
 
-			if (aa != null)
+			if (achievement != null)
 			{
-				if (aa.IsGained)
+				if (achievement.IsGained)
 				{
 					++achievements;
 				}
