@@ -12,7 +12,7 @@ public static class Help {
   private static tk2dCamera _camera;
   private static Vector3 _screenSize = new Vector3(Camera.nativeResolutionWidth, Camera.nativeResolutionHeight);
   private static Vector3 _screenCenter = new Vector3(Camera.nativeResolutionWidth / 2, Camera.nativeResolutionHeight / 2);
-  private static Vector3 _targetScreenMax = _targetScreenMax = new Vector3(Camera.ScreenExtents.xMax, Camera.ScreenExtents.yMax);
+  private static Vector3 _targetScreenMax = new Vector3(Camera.ScreenExtents.xMax, Camera.ScreenExtents.yMax);
   private static Vector3 _targetScreenZero = new Vector3(Camera.ScreenExtents.x, Camera.ScreenExtents.y);
   private static Vector3 _targetScreenSize = TargetScreenMax - TargetScreenZero;
   private static Vector3 _targetScreenCenter = ScreenCenter + new Vector3(TargetScreenZero.x, 0);
