@@ -15,7 +15,7 @@ public class LinearSceneTranslator : SceneTranslator
     }
     public override void AnimateTranslation()
     {
-        var dir = _type == Type.Left ? -Help.TargetScreenSize.x : (float)Help.TargetScreenSize.x;
+        var dir = _type == Type.Left ? -Help.TargetScreenSize.x : Help.TargetScreenSize.x;
         NewScene.transform.Translate(-dir, 0, 0);
         // animate
         new ActionTransformTarget(OldScene.transform, true).RunAction

@@ -51,5 +51,5 @@ public class NotificationControl : KGUI, IActionTarget, INotification {
 		base.Load();
 	}
 
-	public Vector2 ContentSize { get{ return (Vector2)_back.Size; } }
+	public Vector2 ContentSize { get{ return _back.Size; } }
 }
