@@ -22,21 +22,21 @@ public class NotificationPool
     {
         if (_pool.Count == 0)
             return;
-        INotification not = _pool[0];
+        INotification notification = _pool[0];
 
-        Vector2 cs = not.ContentSize;
-        not.Position = new Vector3(Help.ScreenCenter.x, Help.TargetScreenMax.y + cs.y, 0);
-        not.Visible = true;
+        Vector2 size = notification.ContentSize;
+        notification.Position = new Vector3(Help.ScreenCenter.x, Help.TargetScreenMax.y + size.y, 0);
+        notification.Visible = true;
 
-        not.RunAction(new Alpha.ActionSequence
+        notification.RunAction(new Alpha.ActionSequence
             (
-                new Alpha.ActionEaseBounceOut(new Alpha.ActionPositionBy(0, -cs.y, 0, _actionsDuration)),
+                new Alpha.ActionEaseBounceOut(new Alpha.ActionPositionBy(0, -size.y, 0, _actionsDuration)),
                 new Alpha.ActionDelay(_showDelay),
-                new Alpha.ActionEaseExponentialOut(new Alpha.ActionPositionBy(0, cs.y, 0, _actionsDuration)),
+                new Alpha.ActionEaseExponentialOut(new Alpha.ActionPositionBy(0, size.y, 0, _actionsDuration)),
                 new Alpha.ActionCallFunc((Alpha.IActionTarget target) => 
                 {
                     _pool.RemoveAt(0);
-                    Object.Destroy((not as MonoBehaviour).gameObject);
+                    Object.Destroy((notification as MonoBehaviour).gameObject);
                     ShowNext();
                 })
             ));
