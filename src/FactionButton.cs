@@ -82,14 +82,14 @@ public class FactionButton : KIconButton
             if (GameSession.Current.Disasters.War.FirstTurn == GameSession.Current.Turns)
                 Animations.DropDown(Status, 1f);
         }
-        else if (Faction.Reputation > 10)
+        else if (Faction.Reputation > GameConst.REPUTATION_MAX_LEVEL)
         {
             highlighted = true;
             NormalColor = Palette.Gold;
             if (_shadow != null)
                 _shadow.Color = Palette.GoldShadow;
         }
-        else if (Faction.Reputation <= 3)
+        else if (Faction.Reputation <= GameConst.REPUTATION_WARNING_LEVEL)
         {
             highlighted = true;
             NormalColor = Palette.Red;

@@ -71,7 +71,7 @@ public class FactionReport : KSlicedSprite {
 			_xPanel.transform.localPosition = new Vector3(-4.5f * (xSize.x + _offset), xSize.y * 0.5f, -0.1f);
 		} else {
 			for (int i = 0; i < faction.Reputation - changes; i++) {
-				CreateCross(i, faction.Reputation - changes <= 3 ? Palette.Red : faction.Jailed > 0 ? Palette.MiddleGray : Color.black);
+				CreateCross(i, faction.Reputation - changes <= GameConst.REPUTATION_WARNING_LEVEL ? Palette.Red : faction.Jailed > 0 ? Palette.MiddleGray : Color.black);
 			}
 
 			if (faction.Reputation - changes <= 0) {
@@ -194,7 +194,7 @@ public class FactionReport : KSlicedSprite {
 		_diff += changes;
 
 		if (_diff > 0) {
-			if (_oldValue <= 3 && newValue > 3) {
+			if (_oldValue <= GameConst.REPUTATION_WARNING_LEVEL && newValue > GameConst.REPUTATION_WARNING_LEVEL) {
 				for (int i = 0; i < _oldValue; i++) {
 					Animations.ApplyColor(Items[i], Color.black, 0);
 				}
@@ -249,7 +249,7 @@ public class FactionReport : KSlicedSprite {
 				Animations.ShadeVoid(Items[i], 0.05f * (Items.Count - i), DecreseCounter);
 			}
 
-			if (_oldValue > 3 && newValue <= 3) {
+			if (_oldValue > GameConst.REPUTATION_WARNING_LEVEL && newValue <= GameConst.REPUTATION_WARNING_LEVEL) {
 				for (var i = newValue - 1; i >= 0; i--) {
 					Animations.ApplyColor(Items[i], Palette.Red, 0.05f * (newValue - i));
 				}
