@@ -174,14 +174,14 @@ public class FactionReport : KSlicedSprite {
 			return _faction.Reputation;
 		}
 		
-		int _diff = _faction.Reputation - _oldRep;
+		int diff = _faction.Reputation - _oldRep;
 
-		int _oldValue = _faction.Reputation;
+		int oldValue = _faction.Reputation;
 		int newValue = _faction.Reputation;
 		if (live) {
-			_oldValue -= _diff;
+			oldValue -= diff;
 		} else {
-			_oldValue -= changes;
+			oldValue -= changes;
 		}
 		
 		if (newValue < 0) {
@@ -191,11 +191,11 @@ public class FactionReport : KSlicedSprite {
 			newValue = GameConst.REPUTATION_MAX_TWICE;
 		}
 
-		_diff += changes;
+		diff += changes;
 
-		if (_diff > 0) {
-			if (_oldValue <= GameConst.REPUTATION_WARNING_LEVEL && newValue > GameConst.REPUTATION_WARNING_LEVEL) {
-				for (int i = 0; i < _oldValue; i++) {
+		if (diff > 0) {
+			if (oldValue <= GameConst.REPUTATION_WARNING_LEVEL && newValue > GameConst.REPUTATION_WARNING_LEVEL) {
+				for (int i = 0; i < oldValue; i++) {
 					Animations.ApplyColor(Items[i], Color.black, 0);
 				}
 				SoundManager.Instance.PlaySfx("Audio/SFX/reputation_grow");
@@ -208,10 +208,10 @@ public class FactionReport : KSlicedSprite {
 			}
 
 			var maxw = (xSize.x + _offset) * 9.0f;
-			var deltaSpace = newValue < 10 ? _offset : (maxw / (_oldValue - 10 - 1) - xSize.x);
+			var deltaSpace = newValue < 10 ? _offset : (maxw / (oldValue - 10 - 1) - xSize.x);
 			var newSpace = newValue < 10 ? _offset : (maxw / (newValue - 10 - 1) - xSize.x);
 			
-			for (var i = _oldValue; i < newValue; i++) {
+			for (var i = oldValue; i < newValue; i++) {
 				if (i >= 10) {
 					var tempCol = Palette.Gold;
 					if (i == GameConst.OVERFLOW_WARNING_ZONE) {
@@ -224,32 +224,32 @@ public class FactionReport : KSlicedSprite {
 						continue;
 					}
 					
-					Animations.DropDown(item, 0.2f * (i - _oldValue), IncreseCounter);
+					Animations.DropDown(item, 0.2f * (i - oldValue), IncreseCounter);
 
 					if (newValue > GameConst.REPUTATION_MAX_TWICE && i < newValue - 1) {
 						item.RunAction(new ActionPositionBy(new Vector3(-((xSize.x + newSpace) * (newValue - i - 1)), 0f, 0f), 0.3f));
 					}
 				} else {
-					Animations.DropDown(CreateCross(i, Palette.Teal), 0.2f * (i - _oldValue), IncreseCounter);
+					Animations.DropDown(CreateCross(i, Palette.Teal), 0.2f * (i - oldValue), IncreseCounter);
 				}
 			}
 			
 			if (newValue > GameConst.REPUTATION_MAX_TWICE) {
-				for (var i = 10; i < _oldValue; i++) {
+				for (var i = 10; i < oldValue; i++) {
 					Items[i].RunAction(new ActionEaseExponentialOut(new ActionPositionBy(
 						-(((deltaSpace + xSize.x) *
-						   (newValue - (_oldValue < GameConst.REPUTATION_MAX_TWICE ? GameConst.REPUTATION_MAX_TWICE : _oldValue))
-						   - newSpace + (_oldValue >= GameConst.REPUTATION_MAX_TWICE ? deltaSpace : 0))
+						   (newValue - (oldValue < GameConst.REPUTATION_MAX_TWICE ? GameConst.REPUTATION_MAX_TWICE : oldValue))
+						   - newSpace + (oldValue >= GameConst.REPUTATION_MAX_TWICE ? deltaSpace : 0))
 						  / (newValue - 10)) * (i - 10), 0f, 0f, 0.3f)));
 				}
 			}
 			
-		} else if (_diff < 0) {
+		} else if (diff < 0) {
 			for (int i = Items.Count - 1; i >= newValue; i--) {
 				Animations.ShadeVoid(Items[i], 0.05f * (Items.Count - i), DecreseCounter);
 			}
 
-			if (_oldValue > GameConst.REPUTATION_WARNING_LEVEL && newValue <= GameConst.REPUTATION_WARNING_LEVEL) {
+			if (oldValue > GameConst.REPUTATION_WARNING_LEVEL && newValue <= GameConst.REPUTATION_WARNING_LEVEL) {
 				for (var i = newValue - 1; i >= 0; i--) {
 					Animations.ApplyColor(Items[i], Palette.Red, 0.05f * (newValue - i));
 				}
@@ -294,16 +294,16 @@ public class FactionReport : KSlicedSprite {
 	}
 
 	protected void CreateStatusIcon(string name, bool animate = false) {
-		KSprite iconShadow = new GameObject("Status").AddComponent<KSprite>();
-		iconShadow.transform.parent = transform;
-		iconShadow.transform.position = Icon.transform.position + new Vector3(-MARGIN, 0, -0.1f);
-		iconShadow.Load("Atlases/Gameplay/Gameplay", name);
+		KSprite statusIcon = new GameObject("Status").AddComponent<KSprite>();
+		statusIcon.transform.parent = transform;
+		statusIcon.transform.position = Icon.transform.position + new Vector3(-MARGIN, 0, -0.1f);
+		statusIcon.Load("Atlases/Gameplay/Gameplay", name);
 
 		if (animate) {
 			if (name == "AttemptIcon") {
 				SoundManager.Instance.PlaySfx("Audio/SFX/ui_faction_threat", true);
 			}
-			Animations.DropDown(iconShadow);
+			Animations.DropDown(statusIcon);
 		}
 	}
 	
