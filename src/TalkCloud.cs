@@ -61,24 +61,24 @@ public class TalkCloud : UnityObject
         float minY = bounds.size.x * (_thin ? THIN_BORDER : BORDER);
         float maxY = bounds.size.x * BORDER;
 
-        float dpi = minX + maxX;
-        float dps = minY + maxY;
+        float paddingX = minX + maxX;
+        float paddingY = minY + maxY;
 
         if (_flip)
             Sprite.FlipX = true;
 
 
         Vector3 contentSize = Content.Size;
-        Sprite.dimensions = new Vector2(contentSize.x + dpi, contentSize.y + dps);
+        Sprite.dimensions = new Vector2(contentSize.x + paddingX, contentSize.y + paddingY);
 
         Content.transform.parent = Sprite.transform;
         switch (_anchor)
         {
             case tk2dBaseSprite.Anchor.UpperLeft:
-                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + minX - (_flip ? contentSize.x + dpi : 0), contentSize.y * -0.5f - maxY, -1.1f);
+                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + minX - (_flip ? contentSize.x + paddingX : 0), contentSize.y * -0.5f - maxY, -1.1f);
                 break;
             case tk2dBaseSprite.Anchor.LowerLeft:
-                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + minX - (_flip ? contentSize.x + dpi : 0), contentSize.y * 0.5f + minY,-1.1f);
+                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + minX - (_flip ? contentSize.x + paddingX : 0), contentSize.y * 0.5f + minY,-1.1f);
                 break;
         }
         
