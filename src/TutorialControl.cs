@@ -59,13 +59,13 @@ public class TutorialControl : KGUI, IBackCatcher
 			_man.SortingOrder = 2;
 			_man.transform.position = new Vector3(Help.TargetScreenMax.x, Help.TargetScreenZero.y, -5f);
 			_man.Load("Atlases/Tutorial/Tutorial", "TutorMan");
-			var _collider = _man.gameObject.AddComponent<BoxCollider2D>();
-			_collider.offset = new Vector2(Help.TargetScreenSize.x * -0.5f, Help.TargetScreenSize.y * 0.5f);
-			_collider.size = Help.TargetScreenSize;
+			var collider = _man.gameObject.AddComponent<BoxCollider2D>();
+			collider.offset = new Vector2(Help.TargetScreenSize.x * -0.5f, Help.TargetScreenSize.y * 0.5f);
+			collider.size = Help.TargetScreenSize;
 
-			gameObject.AddComponent<PressGesture>().StateChanged += (object _sender, GestureStateChangeEventArgs _e) =>
+			gameObject.AddComponent<PressGesture>().StateChanged += (object sender, GestureStateChangeEventArgs e) =>
 			{
-				if (_e.State == Gesture.GestureState.Ended && !_destroying)
+				if (e.State == Gesture.GestureState.Ended && !_destroying)
 					Skip();
 			};
 
@@ -105,19 +105,19 @@ public class TutorialControl : KGUI, IBackCatcher
 	
 	public void CreateCloud(string text)
 	{
-		var _text = new GameObject("Text").AddComponent<KText>();
-		_text.transform.parent = transform;
-		_text.SortingOrder = SortingOrder;
-		_text.HorizontalAlignment = TextLabel.HorizontalAlignment.Center;
-		_text.VerticalAlignment = TextLabel.VerticalAlignment.Center;
-		_text.FontSize = 30;
-		_text.FontPath = "Fonts/MyriadPro";
-		_text.Color = Color.white;
-		_text.Text = text;
-		_text.MaxWidth = Help.TargetScreenSize.x * 0.8f;
-		_text.Load();
+		var label = new GameObject("Text").AddComponent<KText>();
+		label.transform.parent = transform;
+		label.SortingOrder = SortingOrder;
+		label.HorizontalAlignment = TextLabel.HorizontalAlignment.Center;
+		label.VerticalAlignment = TextLabel.VerticalAlignment.Center;
+		label.FontSize = 30;
+		label.FontPath = "Fonts/MyriadPro";
+		label.Color = Color.white;
+		label.Text = text;
+		label.MaxWidth = Help.TargetScreenSize.x * 0.8f;
+		label.Load();
 
-		Cloud = TalkCloud.Create(gameObject, _text, new Vector3(Help.TargetScreenMax.x - Help.TargetScreenSize.x * 0.05f, _man.transform.position.y + _man.Size.y + 30f, -5f), "Atlases/Tutorial/Tutorial", "Cloud", Palette.Darkness, true, true, false, false, tk2dBaseSprite.Anchor.LowerLeft);
+		Cloud = TalkCloud.Create(gameObject, label, new Vector3(Help.TargetScreenMax.x - Help.TargetScreenSize.x * 0.05f, _man.transform.position.y + _man.Size.y + 30f, -5f), "Atlases/Tutorial/Tutorial", "Cloud", Palette.Darkness, true, true, false, false, tk2dBaseSprite.Anchor.LowerLeft);
 		Cloud.Layer = Layer;
 		_arrow = new GameObject("Arrow").AddComponent<KSprite>();
 		_arrow.transform.parent = Cloud.transform;
@@ -135,7 +135,7 @@ public class TutorialControl : KGUI, IBackCatcher
 		Cloud.transform.localScale = new Vector3(0f, 0f, 0f);
 
 		_man.RunAction(new ActionSequence(
-			new ActionEaseElasticOut(new ActionScaleTo(new Vector3(1f, 1f, 1f), 0.5f, Axes.All), (float)(Mathf.PI / 4f)),
+			new ActionEaseElasticOut(new ActionScaleTo(new Vector3(1f, 1f, 1f), 0.5f, Axes.All), Mathf.PI / 4f),
 			new ActionCallFunc((fu) =>
 			{
 				if (Cloud != null)
@@ -153,7 +153,7 @@ public class TutorialControl : KGUI, IBackCatcher
 		{
 			_man.RunAction(new ActionSequence(
                 new ActionDelay(0.3f),
-				new ActionEaseElasticIn(new ActionScaleTo(new Vector3(0f, 0f, 0f), 0.5f, Axes.All), -(float)(Mathf.PI / 4f)),
+				new ActionEaseElasticIn(new ActionScaleTo(new Vector3(0f, 0f, 0f), 0.5f, Axes.All), -Mathf.PI / 4f),
 				new ActionCallFunc(fu => { Destroy(gameObject); })
 			));
 		}, 0);
@@ -242,7 +242,7 @@ public class TutorialHand : KSprite
         Sprite.FlipY = flip;
 
 		RunAction(new ActionSequence(
-            new ActionEaseElasticOut(new ActionScaleTo(new Vector3(1f, 1f, 1f), 0.5f, Axes.All), (float)(Mathf.PI / 4f)),
+            new ActionEaseElasticOut(new ActionScaleTo(new Vector3(1f, 1f, 1f), 0.5f, Axes.All), Mathf.PI / 4f),
 			new ActionCallFunc(f =>
 			{
                 RunAction(new ActionRepeatForever(
