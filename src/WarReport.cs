@@ -15,12 +15,12 @@ public class WarReport : FactionReport
 		for (int i = faction.Reputation; i < 10; i++)
 			CreateCross(i, Color.white).transform.Translate(0f, 0f, 0.01f);
 
-		var _camouflage = new GameObject("Camouflage").AddComponent<RectMesh>();
-		_camouflage.transform.parent = transform;
-		_camouflage.transform.localPosition = new Vector3(0f, 0f, -0.05f);
-		_camouflage.Build(Instantiate(Resources.Load<Material>("Materials/Camouflage")) as Material, new Vector3(Help.TargetScreenSize.x, Height), null);
-		_camouflage.GetComponent<Renderer>().material.mainTextureScale = new Vector2(1.35f * Help.TargetScreenScale.x, 0.27f);
-		_camouflage.GetComponent<Renderer>().material.mainTextureOffset = new Vector2(0, 0.02f);
+		var camouflage = new GameObject("Camouflage").AddComponent<RectMesh>();
+		camouflage.transform.parent = transform;
+		camouflage.transform.localPosition = new Vector3(0f, 0f, -0.05f);
+		camouflage.Build(Instantiate(Resources.Load<Material>("Materials/Camouflage")), new Vector3(Help.TargetScreenSize.x, Height), null);
+		camouflage.GetComponent<Renderer>().material.mainTextureScale = new Vector2(1.35f * Help.TargetScreenScale.x, 0.27f);
+		camouflage.GetComponent<Renderer>().material.mainTextureOffset = new Vector2(0, 0.02f);
 		CreateStatusIcon("WarIcon", GameSession.Current.Disasters.War.FirstTurn == GameSession.Current.Turns);
 	}
 
