@@ -106,7 +106,7 @@ public class Statue : KGUI
 				CreateHookLevel(i);
 			}
 
-			_mask = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Mask"));
+			_mask = Instantiate(Resources.Load<GameObject>("Prefabs/Mask"));
 			_mask.transform.parent = _statue.transform;
 			_mask.transform.localPosition = new Vector3(0, _statue.Size.y, 0.2f);
 		}
@@ -124,7 +124,7 @@ public class Statue : KGUI
 		var animation = Resources.Load<tk2dSpriteAnimation>("Animations/Prayers");
 		var atlas = Resources.Load<tk2dSpriteCollectionData>("Atlases/Statue/Statue");
 
-		for (int i = Help.Random.Next(3, 7), j = 0; j < i; j++)
+		for (int count = Help.Random.Next(3, 7), j = 0; j < count; j++)
 		{
 			var sprite = new GameObject("Prayer" + j).AddComponent<tk2dSprite>();
 			int type = Help.Random.Next(1, 3);
@@ -184,11 +184,11 @@ public class Statue : KGUI
 
 	private void CreateHookLevel(int lvl)
 	{
-		var hml = new GameObject("Hook" + lvl).AddComponent<KSprite>();
-		hml.transform.parent = _hookRoot.transform;
-		hml.transform.localPosition = new Vector3(0, lvl == 1 ? 0f : _hook[1].Size.y*(lvl - 1), 0f);
-		hml.Load("Atlases/Statue/Statue", "Hook" + lvl % 2);
-		_hook.Insert(1, hml);
+		var hook = new GameObject("Hook" + lvl).AddComponent<KSprite>();
+		hook.transform.parent = _hookRoot.transform;
+		hook.transform.localPosition = new Vector3(0, lvl == 1 ? 0f : _hook[1].Size.y*(lvl - 1), 0f);
+		hook.Load("Atlases/Statue/Statue", "Hook" + lvl % 2);
+		_hook.Insert(1, hook);
 	}
 
 	public void UpdateLevel(bool animate)
