@@ -52,8 +52,8 @@ public class Triangle : UnityObject
     #region Public methods
     public void Build(Vector2 a, Vector2 b, Color color)
     {
-        var mesh = gameObject.AddComponent<MeshFilter>();
-        mesh.mesh = CreateMesh(a, b);
+        var filter = gameObject.AddComponent<MeshFilter>();
+        filter.mesh = CreateMesh(a, b);
 
         _meshRenderer = gameObject.AddComponent(typeof(MeshRenderer)) as MeshRenderer;
         _meshRenderer.material = new Material(Shader.Find("Sprites/Default"));
