@@ -18,9 +18,9 @@ public class ResultControl : KGUI, IGameState
 	private ResultButtons _buttons;
 
 	private int _icon = -1;
-	public void Load(int i)
+	public void Load(int iconId)
 	{
-		_icon = i;
+		_icon = iconId;
 		Load();
 	}
 

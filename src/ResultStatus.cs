@@ -37,16 +37,16 @@ public class ResultStatus : KGUI
 	{
 		get
 		{
-			var panelSize = _totalTurns.Size;
-			var panelSizeMoney = _totalMoney.Size;
-			var width = STATUS_ICON_SIZE + Mathf.Max(panelSize.x + _turnsIcon.Size.x, panelSizeMoney.x + _moneyIcon.Size.x) + PANEL_INNER_OFFSET * 2;
+			var turnsSize = _totalTurns.Size;
+			var moneySize = _totalMoney.Size;
+			var width = STATUS_ICON_SIZE + Mathf.Max(turnsSize.x + _turnsIcon.Size.x, moneySize.x + _moneyIcon.Size.x) + PANEL_INNER_OFFSET * 2;
 			return new Vector2(width, STATUS_ICON_SIZE + _status.Size.y + PANEL_INNER_OFFSET + BottomOffset);
 		}
 	}
 
-	public int Load(int i)
+	public int Load(int iconId)
 	{
-		_icon = i;
+		_icon = iconId;
 		Load();
 		return _icon;
 	}
