@@ -105,12 +105,12 @@ public class RevolutionWhyDialog : UnityObject, IBackCatcher
         }
         Animations.VerticalFlipIn(_back, null, () =>
         {
-            var currentTime = 0f;
-            var duration = 0.1f;
+            var delay = 0f;
+            var delta = 0.1f;
             for (var i = 0; i < _targets.Count; i++)
             {
-                Animations.HorizontalFlipIn(_targets[i], currentTime, null, 1f);
-                currentTime += duration;
+                Animations.HorizontalFlipIn(_targets[i], delay, null, 1f);
+                delay += delta;
             }
             SoundManager.Instance.PlaySfx(Audio.FlipSfx, true);
         }, 1f);
@@ -119,17 +119,17 @@ public class RevolutionWhyDialog : UnityObject, IBackCatcher
     private void AnimateOut()
     {
         Alpha.SceneController.Instance.TouchEnabled = false;
-        var currentTime = 0.1f;
-        var duration = _targets.Count * currentTime;
+        var delta = 0.1f;
+        var delay = _targets.Count * delta;
 
         foreach (var target in _targets)
         {
-            Animations.HorizontalFlipOut(target, duration);
-            duration -= currentTime;
+            Animations.HorizontalFlipOut(target, delay);
+            delay -= delta;
         }
 
-        duration = _targets.Count * currentTime;
-        Animations.VerticalFlipOut(_back, duration, SoundManager.Instance.GetClip("Audio/SFX/window_close"), () =>
+        delay = _targets.Count * delta;
+        Animations.VerticalFlipOut(_back, delay, SoundManager.Instance.GetClip("Audio/SFX/window_close"), () =>
         {
             if (_callBack != null)
             {
