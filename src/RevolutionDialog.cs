@@ -118,8 +118,8 @@ public class RevolutionDialog : Dialog
         var col = gameObject.AddComponent<BoxCollider2D>();
         col.size = Help.TargetScreenSize;
 
-        var g = gameObject.AddComponent<TapGesture>();
-        g.StateChanged += (e, args) =>
+        var tap = gameObject.AddComponent<TapGesture>();
+        tap.StateChanged += (e, args) =>
         {
             if (args.State == Gesture.GestureState.Ended && !isClosing)
             {
