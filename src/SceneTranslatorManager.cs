@@ -37,10 +37,10 @@ public class SceneTranslatorManager : MonoBehaviour
 	private void	TranslateScenes()
 	{	
 		SceneController.Instance.TouchEnabled = false;
-		Transform[] ts = FindObjectsOfType<Transform>();
-		for (int i = 0; i < ts.Length; i++)
-			if (ts[i].name == ROOT_NAME && ts[i].gameObject != _translator.OldScene)
-				_translator.NewScene = ts[i].gameObject;
+		Transform[] transforms = FindObjectsOfType<Transform>();
+		for (int i = 0; i < transforms.Length; i++)
+			if (transforms[i].name == ROOT_NAME && transforms[i].gameObject != _translator.OldScene)
+				_translator.NewScene = transforms[i].gameObject;
 		_translator.AnimateTranslation();
 	}
 	
