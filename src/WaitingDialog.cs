@@ -78,7 +78,7 @@ public class WaitingDialog : BaseAnimationDialog
 
     public override System.Action OnBackButtonPressed
     {
-        get { return _indicator != null ? (System.Action)null : base.OnBackButtonPressed;}
+        get { return _indicator != null ? null : base.OnBackButtonPressed;}
     }
 
     public void SetDialogResult(DialogResult result)
