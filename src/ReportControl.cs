@@ -30,9 +30,9 @@ public class ReportControl : KGUI, IGameState
     public void LoadCataclysm()
     {
         float delay = DELAY;
-        Load(null, false, null, true, (int[])null, true, () =>
+        Load(null, false, null, true, null, true, () =>
         {
-            GameSession.Current.Factions.ForEach(f => { if (f.Reputation >= 10) f.Reputation = 10; });
+            GameSession.Current.Factions.ForEach(f => { if (f.Reputation >= GameConst.REPUTATION_MAX_LEVEL) f.Reputation = GameConst.REPUTATION_MAX_LEVEL; });
             for (int i = 0; i < _table.Length; i++)
             {
                 if (_table[i].Items.Count <= 10)
@@ -137,17 +137,17 @@ public class ReportControl : KGUI, IGameState
             {
                 Faction f = GameSession.Current.Factions[i];
                 if (answer.Value.Reputation[i] > 0
-                    && f.Reputation + answer.Value.Reputation[i] > 10)
+                    && f.Reputation + answer.Value.Reputation[i] > GameConst.REPUTATION_MAX_LEVEL)
                 {
                     int value = answer.Value.Reputation[i];
-                    if (f.Reputation < 10)
-                        value -= 10 - f.Reputation;
+                    if (f.Reputation < GameConst.REPUTATION_MAX_LEVEL)
+                        value -= GameConst.REPUTATION_MAX_LEVEL - f.Reputation;
                     Alpha.Player.RealPlayer.SetGoldCount(f, Alpha.Player.RealPlayer.GetGoldCount(f) + value);
                     AchievementProgress.IncreaseBy("Conqueror", value);
                 }
 
-                if (f.Reputation > 3 && f.Jailed <= 0
-                    && f.Reputation + answer.Value.Reputation[i] <= 3)
+                if (f.Reputation > GameConst.REPUTATION_WARNING_LEVEL && f.Jailed <= 0
+                    && f.Reputation + answer.Value.Reputation[i] <= GameConst.REPUTATION_WARNING_LEVEL)
                 {
                     f.Warnings++;
                     Alpha.Player.RealPlayer.WarningsCount++;
@@ -177,10 +177,10 @@ public class ReportControl : KGUI, IGameState
             if (GameSession.Current.Disasters.War.IsActive)
                 GameSession.Current.Fee += GameSession.Current.Disasters.War.Spendings;
             for (int i = 0; i < GameSession.Current.Factions.Length; i++)
-                if (GameSession.Current.Factions[i].Reputation > 10)
-                    GameSession.Current.Fee += 20000 * (GameSession.Current.Factions[i].Reputation - 10);
+                if (GameSession.Current.Factions[i].Reputation > GameConst.REPUTATION_MAX_LEVEL)
+                    GameSession.Current.Fee += GameConst.GOLD_CROSS_BONUS * (GameSession.Current.Factions[i].Reputation - GameConst.REPUTATION_MAX_LEVEL);
                 else if (GameSession.Current.Factions[i].Jailed > 0)
-                    GameSession.Current.Fee -= 30000;
+                    GameSession.Current.Fee -= GameConst.JAIL_SPENDINGS;
         }
 
         AdHelper.ShowStagedInterstitial();
@@ -232,8 +232,8 @@ public class ReportControl : KGUI, IGameState
             if (delta != 0)
             {
                 int value = _table[i].UpdateValue(delta, true);
-                gold |= value > 10;
-                red |= value <= 3;
+                gold |= value > GameConst.REPUTATION_MAX_LEVEL;
+                red |= value <= GameConst.REPUTATION_WARNING_LEVEL;
                 if (value > maxRep)
                 {
                     maxRep = value;
@@ -252,9 +252,9 @@ public class ReportControl : KGUI, IGameState
                 Help.ShowMoneyBonus(GameSession.Current.Disasters.War.Spendings, _table[i].transform, _table[i].Icon.transform.position + BONUS_OFFSET, TextLabel.VerticalAlignment.Top, TextLabel.HorizontalAlignment.Left);
                 yield return new WaitForSeconds(.3f);
             }
-            else if (GameSession.Current.Factions.Ordered(i).Reputation > 10)
+            else if (GameSession.Current.Factions.Ordered(i).Reputation > GameConst.REPUTATION_MAX_LEVEL)
             {
-                int value = 20000 * (GameSession.Current.Factions.Ordered(i).Reputation - 10);
+                int value = GameConst.GOLD_CROSS_BONUS * (GameSession.Current.Factions.Ordered(i).Reputation - GameConst.REPUTATION_MAX_LEVEL);
                 _header.Value += value;
                 Help.ShowMoneyBonus(value, _table[i].transform, _table[i].Icon.transform.position + BONUS_OFFSET, TextLabel.VerticalAlignment.Top, TextLabel.HorizontalAlignment.Left);
 
@@ -262,8 +262,8 @@ public class ReportControl : KGUI, IGameState
             }
             else if (GameSession.Current.Factions.Ordered(i).Jailed > 0)
             {
-                _header.Value -= 30000;
-                Help.ShowMoneyBonus(-30000, _table[i].transform, _table[i].Icon.transform.position + BONUS_OFFSET, TextLabel.VerticalAlignment.Top, TextLabel.HorizontalAlignment.Left);
+                _header.Value -= GameConst.JAIL_SPENDINGS;
+                Help.ShowMoneyBonus(-GameConst.JAIL_SPENDINGS, _table[i].transform, _table[i].Icon.transform.position + BONUS_OFFSET, TextLabel.VerticalAlignment.Top, TextLabel.HorizontalAlignment.Left);
 
                 yield return new WaitForSeconds(.3f);
             }
@@ -324,7 +324,7 @@ public class ReportControl : KGUI, IGameState
                     GameSession.Current.Factions.Military.ActiveDisorder = null;
                     isJailed = true;
                 }
-                GameSession.Current.Factions.Military.Reputation = isJailed ? 3 : 5;
+                GameSession.Current.Factions.Military.Reputation = isJailed ? GameConst.WAR_BAD_REPUTATION : GameConst.WAR_NORMAL_REPUTATION;
 
                 military = new GameObject("WarMilitary").AddComponent<WarReport>();
                 military.transform.parent = _table.transform;
