@@ -15,7 +15,7 @@ public class ReputationTutorial : TalkCloud
             text.FontPath = "Fonts/MyriadPro";
             text.Text = LangLibrary.GetText("Tutorial.RepHint" + i);
             if (i == 3)
-                text.Text = string.Format(Help.MoneyFormat, text.Text, 20000);
+                text.Text = string.Format(Help.MoneyFormat, text.Text, GameConst.GOLD_CROSS_BONUS);
             
             text.Color = Color.white;
             text.HorizontalAlignment = TextLabel.HorizontalAlignment.Left;
@@ -60,7 +60,7 @@ public class ReputationTutorial : TalkCloud
                 bonus.FontSize = 40;
                 bonus.FontPath = "Fonts/Rodchenko";
                 bonus.Color = Palette.Gold;
-                bonus.Text = string.Format(Help.MoneyFormat, "X = {0:N0}$", 20000);
+                bonus.Text = string.Format(Help.MoneyFormat, "X = {0:N0}$", GameConst.GOLD_CROSS_BONUS);
                 bonus.Load();
                 feeHint.AddChild(bonus, -1);
 
