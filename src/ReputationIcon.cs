@@ -5,7 +5,7 @@ public class ReputationIcon : KSprite
 {
     public const int SIZE = 90;
 
-    private KSlicedSprite _mesh;
+    private KSlicedSprite _back;
     private KText _text;
 
     public override void Load()
@@ -21,16 +21,16 @@ public class ReputationIcon : KSprite
         base.Load("Atlases/Gameplay/Gameplay", faction.KeyName);
         SetInnerScale(0.45f, 0.45f);
 
-        _mesh = new GameObject("Back").AddComponent<KSlicedSprite>();
-        _mesh.transform.parent = transform;
-        _mesh.transform.localPosition = new Vector3(0, 0, 0.1f);
-        _mesh.Load("Atlases/Gameplay/Gameplay", "Rect");
-        _mesh.Size = new Vector3(SIZE, SIZE, 0);
-        _mesh.Color = faction.Reputation + reputation > 10
+        _back = new GameObject("Back").AddComponent<KSlicedSprite>();
+        _back.transform.parent = transform;
+        _back.transform.localPosition = new Vector3(0, 0, 0.1f);
+        _back.Load("Atlases/Gameplay/Gameplay", "Rect");
+        _back.Size = new Vector3(SIZE, SIZE, 0);
+        _back.Color = faction.Reputation + reputation > GameConst.REPUTATION_MAX_LEVEL
                         ? Palette.Gold
-                        : (faction.Reputation + reputation <= 3 ? Palette.Red : Palette.Teal);
+                        : (faction.Reputation + reputation <= GameConst.REPUTATION_WARNING_LEVEL ? Palette.Red : Palette.Teal);
         if (isShade)
-            _mesh.Color = new Color(_mesh.Color.r + 0.05f, _mesh.Color.g + 0.05f, _mesh.Color.b + 0.05f, _mesh.Color.a);
+            _back.Color = new Color(_back.Color.r + 0.05f, _back.Color.g + 0.05f, _back.Color.b + 0.05f, _back.Color.a);
 
         _text = new GameObject("Text").AddComponent<KText>();
         _text.transform.parent = transform;
@@ -44,7 +44,7 @@ public class ReputationIcon : KSprite
 
     public override Vector2 Size
     {
-        get { return _mesh.Size; }
+        get { return _back.Size; }
     }
 
     public override Color Color
@@ -54,8 +54,8 @@ public class ReputationIcon : KSprite
         {
             base.Color = value;
 
-            if (_mesh != null)
-                _mesh.Color = new Color(_mesh.Color.r, _mesh.Color.g, _mesh.Color.b, value.a);
+            if (_back != null)
+                _back.Color = new Color(_back.Color.r, _back.Color.g, _back.Color.b, value.a);
 
             if (_text != null)
                 _text.Color = new Color(_text.Color.r, _text.Color.g, _text.Color.b, value.a);
