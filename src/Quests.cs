@@ -17,7 +17,7 @@ public static class Quests
             {
                 GameSession.Current.Factions.ForEach((f) =>
                 {
-                    if (f.Reputation > 10)
+                    if (f.Reputation > GameConst.REPUTATION_MAX_LEVEL)
                     {
                         QuestManager.Instance.CurrentValue++;
                     }
@@ -129,7 +129,7 @@ public static class Quests
             {
                 GameSession.Current.Factions.ForEach((f) =>
                 {
-                    if (f.Reputation <= 3)
+                    if (f.Reputation <= GameConst.REPUTATION_WARNING_LEVEL)
                     {
                         QuestManager.Instance.CurrentValue++;
                     }
@@ -153,14 +153,14 @@ public static class Quests
             QuestManager.Instance.CurrentValue = 0;
             GameSession.Current.Factions.ForEach((f) =>
             {
-                if (f.Reputation == 10 + QuestManager.Instance.TargetValue)
+                if (f.Reputation == GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
                 {
                     QuestManager.Instance.CompleteQuest();
                     QuestManager.Instance.CurrentValue = QuestManager.Instance.TargetValue;
                 }
                 else
                 {
-                    QuestManager.Instance.CurrentValue = Mathf.Max(QuestManager.Instance.CurrentValue, f.Reputation - 10);
+                    QuestManager.Instance.CurrentValue = Mathf.Max(QuestManager.Instance.CurrentValue, f.Reputation - GameConst.REPUTATION_MAX_LEVEL);
                 }
             });
         }
@@ -255,8 +255,8 @@ public static class Quests
         Preset = () => Quest.StdPreset(0),
         Target = () =>
         {
-            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.People.Reputation - 10);
-            if (GameSession.Current.Factions.People.Reputation >= 10 + QuestManager.Instance.TargetValue)
+            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.People.Reputation - GameConst.REPUTATION_MAX_LEVEL);
+            if (GameSession.Current.Factions.People.Reputation >= GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
             {
                 QuestManager.Instance.CompleteQuest();
             }
@@ -271,8 +271,8 @@ public static class Quests
         Preset = () => Quest.StdPreset(0),
         Target = () =>
         {
-            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Riches.Reputation - 10);
-            if (GameSession.Current.Factions.Riches.Reputation >= 10 + QuestManager.Instance.TargetValue)
+            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Riches.Reputation - GameConst.REPUTATION_MAX_LEVEL);
+            if (GameSession.Current.Factions.Riches.Reputation >= GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
             {
                 QuestManager.Instance.CompleteQuest();
             }
@@ -287,8 +287,8 @@ public static class Quests
         Preset = () => Quest.StdPreset(0),
         Target = () =>
         {
-            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.RightDefenders.Reputation - 10);
-            if (GameSession.Current.Factions.RightDefenders.Reputation >= 10 + QuestManager.Instance.TargetValue)
+            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.RightDefenders.Reputation - GameConst.REPUTATION_MAX_LEVEL);
+            if (GameSession.Current.Factions.RightDefenders.Reputation >= GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
             {
                 QuestManager.Instance.CompleteQuest();
             }
@@ -303,8 +303,8 @@ public static class Quests
         Preset = () => Quest.StdPreset(0),
         Target = () =>
         {
-            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Military.Reputation - 10);
-            if (GameSession.Current.Factions.Military.Reputation >= 10 + QuestManager.Instance.TargetValue)
+            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Military.Reputation - GameConst.REPUTATION_MAX_LEVEL);
+            if (GameSession.Current.Factions.Military.Reputation >= GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
             {
                 QuestManager.Instance.CompleteQuest();
             }
@@ -319,8 +319,8 @@ public static class Quests
         Preset = () => Quest.StdPreset(0),
         Target = () =>
         {
-            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Police.Reputation - 10);
-            if (GameSession.Current.Factions.Police.Reputation >= 10 + QuestManager.Instance.TargetValue)
+            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Police.Reputation - GameConst.REPUTATION_MAX_LEVEL);
+            if (GameSession.Current.Factions.Police.Reputation >= GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
             {
                 QuestManager.Instance.CompleteQuest();
             }
@@ -335,8 +335,8 @@ public static class Quests
         Preset = () => Quest.StdPreset(0),
         Target = () =>
         {
-            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Mafia.Reputation - 10);
-            if (GameSession.Current.Factions.Mafia.Reputation >= 10 + QuestManager.Instance.TargetValue)
+            QuestManager.Instance.CurrentValue = Mathf.Max(0, GameSession.Current.Factions.Mafia.Reputation - GameConst.REPUTATION_MAX_LEVEL);
+            if (GameSession.Current.Factions.Mafia.Reputation >= GameConst.REPUTATION_MAX_LEVEL + QuestManager.Instance.TargetValue)
             {
                 QuestManager.Instance.CompleteQuest();
             }
@@ -372,7 +372,7 @@ public static class Quests
             QuestManager.Instance.CurrentValue = 0;
             GameSession.Current.Factions.ForEach((f) =>
             {
-                if (f.Reputation <= 3)
+                if (f.Reputation <= GameConst.REPUTATION_WARNING_LEVEL)
                 {
                     QuestManager.Instance.CurrentValue++;
                 }
@@ -418,7 +418,7 @@ public static class Quests
             QuestManager.Instance.CurrentValue = 0;
             GameSession.Current.Factions.ForEach((f) =>
             {
-                if (f.Reputation > 10)
+                if (f.Reputation > GameConst.REPUTATION_MAX_LEVEL)
                 {
                     QuestManager.Instance.CurrentValue++;
                 }
