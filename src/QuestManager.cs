@@ -140,10 +140,10 @@ public class QuestManager : MonoBehaviour
         Update();
         if (CurrentQuest != null) return;
 
-        int currentQuest = Player.RealPlayer.DataRoot.GetInt32("Quest.CurrentQuest", -1);
-        if (currentQuest >= 0)
+        int questId = Player.RealPlayer.DataRoot.GetInt32("Quest.CurrentQuest", -1);
+        if (questId >= 0)
         {
-            LoadQuest(currentQuest, false);
+            LoadQuest(questId, false);
             StartingValue = Player.RealPlayer.DataRoot.GetInt32("Quest.StartingValue", 0);
             TargetValue = Player.RealPlayer.DataRoot.GetInt32("Quest.TargetValue", 0);
 
