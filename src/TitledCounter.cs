@@ -40,9 +40,9 @@ public class TitledCounter : KCounterText
         Load(TextLabel.HorizontalAlignment.Left);
     }
 
-    public void Load(TextLabel.HorizontalAlignment h)
+    public void Load(TextLabel.HorizontalAlignment alignment)
     {
-        HorizontalAlignment = h;
+        HorizontalAlignment = alignment;
         VerticalAlignment = TextLabel.VerticalAlignment.Bottom;
         FontSize = 58;
         FontPath = "Fonts/Rodchenko";
@@ -53,7 +53,7 @@ public class TitledCounter : KCounterText
         _title = new GameObject("Title").AddComponent<KText>();
         _title.transform.parent = transform;
         _title.transform.localPosition = new Vector3(0, V_OFFSET, 0);
-        _title.HorizontalAlignment = h;
+        _title.HorizontalAlignment = alignment;
         _title.VerticalAlignment = TextLabel.VerticalAlignment.Top;
         _title.FontSize = 22;
         _title.FontPath = "Fonts/Rodchenko";
