@@ -20,20 +20,20 @@ public class Splash : KGUI, IGameState
 	{
 		_target = target;
 
-		Target t;
+		Target shown;
 		if (target.GetType() == typeof(Faction))
 		{
 			Faction f = target as Faction;
 			if (f.ActiveDisorder != null && f.ActiveDisorder.Type != Disorder.Types.Attempt &&
 				f.ActiveDisorder.TurnsLeft <= 0)
 			{
-				t = f.ActiveDisorder;
+				shown = f.ActiveDisorder;
                     _sfxPath = f.ActiveDisorder.SfxPath;
                     Gameplay.Instance.CentralButton.Hide();
 			}
 			else
 			{
-				t = f;
+				shown = f;
                     _sfxPath = f.SfxPath;
                     if (Player.RealPlayer.IsConsulTutorial)
                      Gameplay.Instance.CentralButton.Hide();
@@ -43,7 +43,7 @@ public class Splash : KGUI, IGameState
 		}
 		else
 		{
-			t = target;
+			shown = target;
                 _sfxPath = target.SfxPath;
 		}
 
@@ -70,7 +70,7 @@ public class Splash : KGUI, IGameState
 
 			_icon.transform.localPosition = new Vector3(0, 26, -0.2f);
 			_icon.transform.localScale = new Vector3(0, 0, 0);
-			_icon.Load("Atlases/Gameplay/Gameplay", t.KeyName);
+			_icon.Load("Atlases/Gameplay/Gameplay", shown.KeyName);
 		}
 		else
 		{
@@ -85,7 +85,7 @@ public class Splash : KGUI, IGameState
 		_header.HorizontalAlignment = TextLabel.HorizontalAlignment.Center;
 		_header.VerticalAlignment = TextLabel.VerticalAlignment.Center;
 		_header.FontSize = 58;
-		_header.Text = t.Name;
+		_header.Text = shown.Name;
 		_header.Color = new Color(1, 1, 1, 0);
 		_header.transform.localPosition = new Vector3(0, -136, -4);
 
