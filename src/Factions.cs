@@ -27,16 +27,16 @@ public class Factions : ISerializable
 
     public Factions() : base()
     {
-        ctor();
+        Init();
     }
 
     public Factions(BinaryReader reader) : base()
     {
-        ctor();
+        Init();
         Deserialize(reader);
     }
 
-    private void ctor()
+    private void Init()
     {
         _all = new Faction[] { Police, Military, People, Riches, RightDefenders, Mafia };
         foreach(Faction faction in _all)
