@@ -307,13 +307,13 @@ public class FactionReport : KSlicedSprite {
 		}
 	}
 	
-	protected virtual KGUI CreateCross(int num, Color color, bool isGold = false, bool live = false) {
+	protected virtual KGUI CreateCross(int index, Color color, bool isGold = false, bool live = false) {
 		KSprite item = new GameObject("X").AddComponent<KSprite>();
 		item.transform.parent = _xPanel.transform;
 		item.Color = color;
 		item.Load("Atlases/Gameplay/Gameplay", "X");
 		Items.Add(item);
-		if (num == 0 && !isGold) {
+		if (index == 0 && !isGold) {
 			xSize = Help.ReportCrossSize;
 		}
 		if (isGold) {
@@ -321,15 +321,15 @@ public class FactionReport : KSlicedSprite {
 				if (!live) {
 					var maxw = (xSize.x + _offset) * 9.0f;
 					var newSpace = maxw / (_faction.Reputation - 10 - 1) - xSize.x;
-					item.transform.localPosition = new Vector3(num * (xSize.x + newSpace), -xSize.y - _offset, 0);
+					item.transform.localPosition = new Vector3(index * (xSize.x + newSpace), -xSize.y - _offset, 0);
 				} else {
 					item.transform.localPosition = new Vector3(9* (xSize.x + _offset), -xSize.y - _offset, 0);
 				}
 			} else {
-				item.transform.localPosition = new Vector3(num * (xSize.x + _offset), -xSize.y - _offset, 0);
+				item.transform.localPosition = new Vector3(index * (xSize.x + _offset), -xSize.y - _offset, 0);
 			}
 		} else {
-			item.transform.localPosition = new Vector3(num * (xSize.x + _offset), 0, 0);
+			item.transform.localPosition = new Vector3(index * (xSize.x + _offset), 0, 0);
 		} 
 		
 		return item;

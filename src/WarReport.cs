@@ -24,9 +24,9 @@ public class WarReport : FactionReport
 		CreateStatusIcon("WarIcon", GameSession.Current.Disasters.War.FirstTurn == GameSession.Current.Turns);
 	}
 
-	protected override KGUI CreateCross(int num, Color color, bool isGold = false, bool live = false)
+	protected override KGUI CreateCross(int index, Color color, bool isGold = false, bool live = false)
 	{
-		if (num >= 10)
+		if (index >= 10)
 			return null;
 			
 		var ret = new GameObject("W").AddComponent<KSprite>();
@@ -34,7 +34,7 @@ public class WarReport : FactionReport
 		ret.Color = color == Palette.Teal ? Palette.Red : color;
 		ret.Load("Atlases/Gameplay/Gameplay", "WarWeapon");
 		Items.Add(ret);
-		if (num == 0 && !isGold)
+		if (index == 0 && !isGold)
 			xSize = ret.Size;
 		if (isGold)
 		{
@@ -43,16 +43,16 @@ public class WarReport : FactionReport
 				if (!live)
 				{
 					float padding = (xSize.x + _offset) * 9 / (_faction.Reputation - 10 - 1) - xSize.x;
-					ret.transform.localPosition = new Vector3(num * (xSize.x + padding), -xSize.y - _offset * 0.5f);
+					ret.transform.localPosition = new Vector3(index * (xSize.x + padding), -xSize.y - _offset * 0.5f);
 				}
 				else
 					ret.transform.localPosition = new Vector3((xSize.x + _offset) * 9, -xSize.y - _offset * 0.5f);
 			}
 			else
-				ret.transform.localPosition = new Vector3(num * (xSize.x + _offset), -xSize.y - _offset * 0.5f);
+				ret.transform.localPosition = new Vector3(index * (xSize.x + _offset), -xSize.y - _offset * 0.5f);
 		}
 		else
-			ret.transform.localPosition = new Vector3(num * (xSize.x + _offset), 0f);
+			ret.transform.localPosition = new Vector3(index * (xSize.x + _offset), 0f);
 
 		return ret;
 	}
