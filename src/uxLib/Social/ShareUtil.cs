@@ -20,7 +20,7 @@ namespace uxLib.Social
 	        {
 	            if (_instance == null)
 	            {
-	                _instance = Application.platform == RuntimePlatform.Android ? (ShareUtil)new ShareUtil_Android() : new ShareUtil_NA();
+	                _instance = Application.platform == RuntimePlatform.Android ? new ShareUtil_Android() : new ShareUtil_NA();
 	            }
 	            return _instance;
 	        }
