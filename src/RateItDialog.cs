@@ -27,14 +27,14 @@ public class RateItDialog : BaseAnimationDialog
         _back = new GameObject("Back").AddComponent<KSlicedSprite>();
         _back.transform.parent = transform;
         _back.transform.localPosition = new Vector3(0, 0, 0);
-        _back.gameObject.layer = 8;
+        _back.gameObject.layer = Constants.DIALOG_LAYER;
         _back.SortingOrder = 1;
         _back.Color = Palette.SoftRed;
         _back.Load("Atlases/Gameplay/Gameplay", "Rect");
         
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
         _panel.SortingOrder = 1;
-        _panel.Layer = 8;
+        _panel.Layer = Constants.DIALOG_LAYER;
         _panel.Offset = 30;
         _panel.transform.parent = transform;
         _panel.transform.localPosition = new Vector3(0, 0, -1);
@@ -103,7 +103,7 @@ public class RateItDialog : BaseAnimationDialog
             -2
         );
         _closeButton.SortingOrder = 1;
-        _closeButton.Layer = 8;
+        _closeButton.Layer = Constants.DIALOG_LAYER;
         _closeButton.NormalColor = Palette.DarkRed;
         _closeButton.PressedColor = Palette.Gold;
         _closeButton.CollectionPath = "Atlases/Result/Result";

@@ -36,7 +36,7 @@ public class RevolutionDialog : Dialog
 
         _back = gameObject.AddComponent<KSlicedSprite>();
         _back.SortingOrder = 1;
-        gameObject.layer = 8;
+        gameObject.layer = Constants.DIALOG_LAYER;
         _back.Color = Color.red;
         _back.Load("Atlases/Gameplay/Gameplay", "Rect");
         _back.Size = SIZE;
@@ -46,7 +46,7 @@ public class RevolutionDialog : Dialog
         _panel.transform.localPosition = new Vector3(0, 50, -1);
         _panel.Offset = OFFSET;
         _panel.SortingOrder = 1;
-        _panel.gameObject.layer = 8;
+        _panel.gameObject.layer = Constants.DIALOG_LAYER;
 
         _icon = new GameObject("Icon").AddComponent<KSprite>();
         _icon.Color = Color.red;
@@ -58,7 +58,7 @@ public class RevolutionDialog : Dialog
         _smoke = new GameObject("Smoke").AddComponent<KSprite>();
         _smoke.transform.parent = _back.transform;
         _smoke.SortingOrder = 1;
-        _smoke.Layer = 8;
+        _smoke.Layer = Constants.DIALOG_LAYER;
         _smoke.Color = Color.red;
         _smoke.Load("Atlases/Revolution/Revolution", "Smoke");
 
@@ -74,7 +74,7 @@ public class RevolutionDialog : Dialog
         _title.transform.parent = _titleBack.transform;
         _title.transform.localPosition = new Vector3(0, 0, -0.01f);
         _title.SortingOrder = 1;
-        _title.gameObject.layer = 8;
+        _title.gameObject.layer = Constants.DIALOG_LAYER;
         _title.FontPath = "Fonts/Rodchenko";
         _title.FontSize = 40;
         _title.Color = Color.white;

@@ -19,7 +19,7 @@ public class RevolutionWhyDialog : UnityObject, IBackCatcher
     {
         _callBack = callBack;
         _back = gameObject.AddComponent<KMesh>();
-        gameObject.layer = 8;
+        gameObject.layer = Constants.DIALOG_LAYER;
         _back.SortingOrder = 1;
         _back.transform.position = Help.ScreenCenter + new Vector3(0f, 0f, -3f);
         
@@ -27,7 +27,7 @@ public class RevolutionWhyDialog : UnityObject, IBackCatcher
         _panel.transform.parent = transform;
         _panel.transform.localPosition = new Vector3(0f, 45f, -0.1f);
         _panel.SortingOrder = 1;
-        _panel.Layer = 8;
+        _panel.Layer = Constants.DIALOG_LAYER;
 
         _icon = new GameObject("Icon").AddComponent<KSprite>();
         _icon.Color = Color.white;
@@ -48,7 +48,7 @@ public class RevolutionWhyDialog : UnityObject, IBackCatcher
         _items = new GameObject("Items").AddComponent<StackPanel>();
         _items.transform.parent = transform;
         _items.SortingOrder = 1;
-        _items.Layer = 8;
+        _items.Layer = Constants.DIALOG_LAYER;
         _items.VerticalMargin = 20;
         _items.Offset = 7;
         _panel.AddChild(_items);
@@ -65,7 +65,7 @@ public class RevolutionWhyDialog : UnityObject, IBackCatcher
             var text = new GameObject("Text").AddComponent<KText>();
             text.transform.parent = item.transform;
             text.SortingOrder = 1;
-            text.Layer = 8;
+            text.Layer = Constants.DIALOG_LAYER;
             text.transform.localPosition = new Vector3(0f, 0f, -0.1f);
             text.FontPath = "Fonts/MyriadPro";
             text.FontSize = 30;

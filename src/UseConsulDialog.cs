@@ -46,7 +46,7 @@ public class UseConsulDialog : BaseAnimationDialog
         _back.SortingOrder = 1;
         _back.Load("Atlases/Gameplay/Gameplay", "DialogBack");
         ((KSlicedSprite)_back).SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
-        gameObject.layer = 8;
+        gameObject.layer = Constants.DIALOG_LAYER;
 
         var contentWidth = Help.ScreenSize.x * 0.9f;
         
@@ -80,7 +80,7 @@ public class UseConsulDialog : BaseAnimationDialog
         _useButton.Size = new Vector2(contentWidth - 2 * 8f - VERTICAL_OFFSET - 10f, 110f);
 
         var consulIcon = new GameObject("Icon").AddComponent<KSprite>();
-        consulIcon.Layer = 8;
+        consulIcon.Layer = Constants.DIALOG_LAYER;
         consulIcon.SortingOrder = 1;
         consulIcon.transform.parent = _useButton.transform;
         consulIcon.transform.localPosition = new Vector3(5f, _useButton.Size.y * -0.5f, -0.1f);
@@ -88,7 +88,7 @@ public class UseConsulDialog : BaseAnimationDialog
 
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
         _panel.SortingOrder = 1;
-        _panel.Layer = 8;
+        _panel.Layer = Constants.DIALOG_LAYER;
         _panel.transform.parent = transform;
         _panel.Offset = 40;
         _panel.transform.localPosition = new Vector3(0f, 0f, -0.1f);
@@ -108,7 +108,7 @@ public class UseConsulDialog : BaseAnimationDialog
         _closeButton = new GameObject("CloseButton").AddComponent<KSpriteButton>();
         _closeButton.transform.parent = _back.transform;
         _closeButton.transform.localPosition = new Vector3(_back.Size.x * 0.5f - 2*8 - 40, _back.Size.y * 0.5f - 20 - 40, -0.01f);
-        _closeButton.gameObject.layer = 8;
+        _closeButton.gameObject.layer = Constants.DIALOG_LAYER;
         _closeButton.SortingOrder = 1;
         _closeButton.CollectionPath = "Atlases/Gameplay/Gameplay";
         _closeButton.NormalSpritePath = "CloseButton";

@@ -28,7 +28,7 @@ public class WaitingDialog : BaseAnimationDialog
         Size = new Vector2(Help.ScreenSize.x * 0.95f, 500f);
         
         _back = new GameObject("Back").AddComponent<KSlicedSprite>();
-        _back.Layer = 8;
+        _back.Layer = Constants.DIALOG_LAYER;
         _back.transform.parent = transform;
         _back.transform.localPosition = Vector3.zero;
         _back.Load("Atlases/Gameplay/Gameplay", "DialogBack");
@@ -37,7 +37,7 @@ public class WaitingDialog : BaseAnimationDialog
         _back.Size = Size;
 
         _text = new GameObject("Test").AddComponent<KText>();
-        _text.gameObject.layer = 8;
+        _text.gameObject.layer = Constants.DIALOG_LAYER;
         _text.FontPath = "Fonts/MyriadPro";
         _text.FontSize = 30;
         _text.MaxWidth = Size.x * 0.9f;
@@ -52,7 +52,7 @@ public class WaitingDialog : BaseAnimationDialog
         _indicator.transform.parent = transform;
         _indicator.transform.localPosition = new Vector3(0, -60f, -0.1f);
         _indicator.transform.localScale = new Vector3(1,1,1);
-        _indicator.LayerId = 8;
+        _indicator.LayerId = Constants.DIALOG_LAYER;
         _indicator.Color = Color.white;
         _targets.Add(_indicator, false);
 
@@ -67,7 +67,7 @@ public class WaitingDialog : BaseAnimationDialog
         _button.NormalColor = Palette.MoneyGreen;
         _button.TextColor = Palette.AlmostBlack;
         _button.Load();
-        _button.Layer = 8;
+        _button.Layer = Constants.DIALOG_LAYER;
         _button.Size = new Vector2(250, 80);
         _button.gameObject.SetActive(false);
         _button.OnPressed += (object sender, System.EventArgs args) => InvokeClosing(DefaultCloseAnswer);
