@@ -305,10 +305,6 @@ public class Gameplay : KGUI, IBackCatcher
 			player.TotalMoneySpend -= session.Fee;
 			AchievementProgress.IncreaseBy("BudgetMaster", -session.Fee);
 		}
-		else
-		{
-			player.TotalMoneyIncome += session.Fee;
-		}
 		session.Fee = GameConst.DEFAULT_FEE;
 
 		session.Turns++;

@@ -115,6 +115,16 @@ public class TurnTests {
 		Assert.Contains(Money(session.Money), screen);
 		Assert.Contains("Turns\n    Text \"1\"", screen);
 		Assert.Contains("CentralButton [Normal] <AudienceButton>", screen);
+
+		// a fee that comes out positive is made of the gold bonuses, already counted as money earned where shown
+		session.Factions.ForEach(f => f.Reputation = f == people ? f.Reputation : 13);
+		int income = Player.RealPlayer.TotalMoneyIncome;
+		Ask("Army");
+		Answer("NoButton");
+		int bonus = Play.Reputations().Where(r => r > GameConst.REPUTATION_MAX_LEVEL).Sum(r => GameConst.GOLD_CROSS_BONUS * (r - GameConst.REPUTATION_MAX_LEVEL));
+		Assert.True(session.Fee > 0);
+		NextTurn();
+		Assert.Equal(income + bonus, Player.RealPlayer.TotalMoneyIncome);
 		Play.NoScriptErrors();
 	}
 
